@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.EntityFrameworkCore;
+using ZenbeRio.Data;
+using ZenbeRio.Data.Tables;
+
+namespace ZenbeRio.Pages.Masters.Voyages
+{
+    public class DetailsModel : PageModel
+    {
+        private readonly ZenbeRio.Data.ZenbeRioDbContext _context;
+
+        public DetailsModel(ZenbeRio.Data.ZenbeRioDbContext context)
+        {
+            _context = context;
+        }
+
+      public VesselVoy VesselVoy { get; set; } = default!; 
+
+        public async Task<IActionResult> OnGetAsync(string id)
+        {
+            if (id == null)
+            {
+                return NotFound();
+            }
+
+            var vesselvoy = await _context.VesselVoys.FirstOrDefaultAsync(m => m.VoyageNo == id);
+            if (vesselvoy is not null)
+            {
+                VesselVoy = vesselvoy;
+
+                return Page();
+            }
+
+            return NotFound();
+        }
+    }
+}

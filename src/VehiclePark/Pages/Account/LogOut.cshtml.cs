@@ -1,0 +1,20 @@
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.AspNetCore.Http;
+
+namespace VehiclePark.Pages.Account
+{
+    public class LogOutModel : PageModel
+    {
+        public IActionResult OnPost()
+        {
+            // Clear all session data
+            HttpContext.Session.Clear();
+
+            // Expire session cookie
+            Response.Cookies.Delete(".AspNetCore.Session");
+
+            return RedirectToPage("/Index");
+        }
+    }
+}
