@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using ZenbeRio.Data.Tables;
 using ZenbeRio.Pages.ViewModels;
 using ZenbeRio.Data.Views;
+using ZenbeRio.Data.Config;
 
 
 namespace ZenbeRio.Data
@@ -69,7 +70,7 @@ namespace ZenbeRio.Data
         public DbSet<LinerStockSummaryDetail> LineStockSummaryDetails { get; set; } = null!;
         public DbSet<SizeStocks> Stocks { get; set; } = null!;
 
-        private static string HashPassword(string password)
+        public static string HashPassword(string password)
         {
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(password);
             byte[] hash = System.Security.Cryptography.SHA256.HashData(bytes);

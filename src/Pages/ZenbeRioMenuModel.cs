@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.EntityFrameworkCore;
-using ZenbeRio.Data.Role;
 using static ZenbeRio.DataAccess.Helper;
 
 namespace ZenbeRio.Pages

@@ -8,7 +8,7 @@ namespace ZenbeRio.Data.Tables
         public int SurveyItemId { get; set; }
 
         public int SurveyId { get; set; } // FK to ContSurvey
-        public ContSurvey Survey { get; set; }
+        public SurveyHeader Survey { get; set; }
 
         /// <summary>
         /// Side and Area are optional two-character values; PanelNo and Responsbility are declared
@@ -32,7 +32,7 @@ namespace ZenbeRio.Data.Tables
         /// </summary>
         [MaxLength(4)]
         public string CompId { get; set; } // FK to ContComp
-        public ContComp ContComp { get; set; }
+        public Component ContComp { get; set; }
 
         /// <summary>
         /// Damage and repair links are optional; either id may be null for an item.

@@ -60,7 +60,7 @@ namespace ZenbeRio.Pages.DbProcedures
                 await con.OpenAsync();
 
                 // Drop existing object first
-                var dropObj = ProcedureOrViewName.Trim('[', ']', ' ');
+                var dropObj = ProcedureOrViewName.Replace("[", "").Replace("]", "").Trim();
                 var dropType = ObjectType == "VIEW" ? "V" : "P"; // V = view, P = procedure
                 var dropScript = $@"
 IF OBJECT_ID(N'{dropObj}', N'{dropType}') IS NOT NULL

@@ -93,21 +93,21 @@ namespace ZenbeRio.Pages.DbProcedures
         {
             var procs = new List<StoredProcedureItem>
             {
-                ProcedureFactory.GetItemRate(DropFirst:true),
-                ProcedureFactory.GetItemStock(DropFirst: true),
-                ProcedureFactory.WriteViewInwards(DropFirst: true),
-                ProcedureFactory.WriteViewOutwards(DropFirst: true),
-                ProcedureFactory.WriteViewBookings(DropFirst: true),
-                ProcedureFactory.WriteViewStocksSumm(DropFirst: true),
+                ProcedureFactory.GetItemRate(dropFirst: true),
+                ProcedureFactory.GetItemStock(dropFirst: true),
+                ProcedureFactory.WriteViewInwards(dropFirst: true),
+                ProcedureFactory.WriteViewOutwards(dropFirst: true),
+                ProcedureFactory.WriteViewBookings(dropFirst: true),
+                ProcedureFactory.WriteViewStocksSumm(dropFirst: true),
                 ProcedureFactory.GetLinerStockSummary(true),
                 ProcedureFactory.GetLinerStockDetails(true),
                 ProcedureFactory.GetLinerStockSummaryDetails(true),
-                ProcedureFactory.GetInwardSummary(DropFirst: true),
-                ProcedureFactory.GetInwardDetails(DropFirst:true),
-                ProcedureFactory.GetInwardRegister(DropFirst: true),
-                ProcedureFactory.GetOutwardRegister(DropFirst:true),
-                ProcedureFactory.GetStockRegister(DropFirst:true),
-                ProcedureFactory.InsertTestRecords(DropFirst:true),
+                ProcedureFactory.GetInwardSummary(dropFirst: true),
+                ProcedureFactory.GetInwardDetails(dropFirst: true),
+                ProcedureFactory.GetInwardRegister(dropFirst: true),
+                ProcedureFactory.GetOutwardRegister(dropFirst: true),
+                ProcedureFactory.GetStockRegister(dropFirst: true),
+                ProcedureFactory.InsertTestRecords(dropFirst: true),
             };
             if (string.IsNullOrWhiteSpace(DbConfig.ConnString))
                 throw new Exception("Database connection string not initialized.");

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using ZenbeRio.Data;
-using ZenbeRio.Filters;
 
 namespace ZenbeRio.Controllers.Api.Mobile
 {

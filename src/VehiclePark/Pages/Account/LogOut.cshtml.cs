@@ -13,6 +13,7 @@ namespace VehiclePark.Pages.Account
 
             // Expire session cookie
             Response.Cookies.Delete(".AspNetCore.Session");
+            Response.Cookies.Delete(".AspNetCore.Cookies");
 
             return RedirectToPage("/Index");
         }

@@ -1,15 +1,14 @@
-#nullable disable
-
-using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
-using ZenbeRio.Data;
+
+#nullable disable
 
 namespace ZenbeRio.Migrations
 {
-    /// <inheritdoc />
-    [DbContext(typeof(ZenbeRioDbContext))]
-    [Migration("20260730074345_ReplaceOpeningBalanceWithDrCr")]
-    public partial class ReplaceOpeningBalanceWithDrCr : Migration
+    /// <summary>
+    /// Nothing in the repository shows what this migration changed, so it has no operations; it
+    /// keeps its place in the migration history.
+    /// </summary>
+    public partial class _29072026 : Migration
     {
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)

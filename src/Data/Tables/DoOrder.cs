@@ -1,0 +1,28 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace ZenbeRio.Data.Tables
+{
+    public class DoOrder
+    {
+        public string DoOrderId { get; set; } = null!;
+
+        public DateTime DoDate { get; set; }
+
+        public int LineId { get; set; }
+
+        public int? Tot20 { get; set; }
+
+        public int? Tot40 { get; set; }
+
+        public string? UserCreated { get; set; }
+
+        public DateTime UserCreatedOn { get; set; }
+
+        public string? UserModified { get; set; }
+
+        public DateTime? UserModifiedOn { get; set; }
+
+        [ForeignKey(nameof(LineId))]
+        public Liner? Liner { get; set; }
+    }
+}

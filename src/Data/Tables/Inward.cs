@@ -1,0 +1,88 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace ZenbeRio.Data.Tables
+{
+    public class Inward
+    {
+        [Key]
+        public int InPassId { get; set; }
+
+        [MaxLength(15)]
+        public string? BLNo { get; set; }
+
+        [MaxLength(30)]
+        public string? CargoDesc { get; set; }
+
+        public int? CustId { get; set; }
+
+        public int? DepotId { get; set; }
+
+        public DateTime? DoDate { get; set; }
+
+        [MaxLength(15)]
+        public string? DoNumber { get; set; }
+
+        [MaxLength(50)]
+        public string? DriverContact { get; set; }
+
+        public int? DriverId { get; set; }
+
+        public DateTime InPassDate { get; set; }
+
+        public int? LineId { get; set; }
+
+        public int MoveId { get; set; }
+
+        [MaxLength(10)]
+        public string? PayMode { get; set; }
+
+        [MaxLength(16)]
+        public string? PayRef { get; set; }
+
+        public int? PlaceId { get; set; }
+
+        public int? ShipperId { get; set; }
+
+        public int TokenNo { get; set; }
+
+        public int? TransId { get; set; }
+
+        [MaxLength(10)]
+        public string? VehicleNo { get; set; }
+
+        public int? VesselId { get; set; }
+
+        public string? VoyageNo { get; set; }
+
+        [MaxLength(30)]
+        public string? UserCreated { get; set; }
+
+        public DateTime? UserCreatedOn { get; set; }
+
+        [MaxLength(30)]
+        public string? UserModified { get; set; }
+
+        public DateTime? UserModifiedOn { get; set; }
+
+        [ForeignKey(nameof(CustId))]
+        public Customer? Customer { get; set; }
+
+        public Driver? Driver { get; set; }
+
+        [ForeignKey(nameof(LineId))]
+        public Liner? Liner { get; set; }
+
+        [ForeignKey(nameof(MoveId))]
+        public Movement? Movement { get; set; }
+
+        public Place? Places { get; set; }
+
+        public Shipper? Shipper { get; set; }
+
+        [ForeignKey(nameof(TransId))]
+        public Transporter? Transporter { get; set; }
+
+        public Vessel? Vessel { get; set; }
+    }
+}
