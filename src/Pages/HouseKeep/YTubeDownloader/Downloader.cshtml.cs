@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Threading.Tasks;
 using YoutubeExplode;
-using YoutubeExplode.Converter;
 using YoutubeExplode.Videos.Streams;
 using YoutubeExplode.Videos;
 
