@@ -8,7 +8,7 @@ namespace ZenbeRio.Data.Tables
         [Key]
         public int ItemId { get; set; }
 
-        public ItemCategory Category { get; set; }
+        public string Category { get; set; } = null!;
 
         [MaxLength(100)]
         public string? DisplayName { get; set; }
