@@ -68,7 +68,7 @@ public class AppFactory : WebApplicationFactory<Program>
         if (!disposing) return;
         using var con = new SqlConnection(Regex.Replace(ConnectionString, "Database=[^;]+", "Database=information_schema"));
         con.Open();
-        using var cmd = new SqlCommand("DROP DATABASE " + Regex.Match(ConnectionString, "Database=([^;]+)").Groups[1].Value, con);
+        using var cmd = new SqlCommand("DROP DATABASE IF EXISTS " + Regex.Match(ConnectionString, "Database=([^;]+)").Groups[1].Value, con);
         cmd.ExecuteNonQuery();
     }
 }

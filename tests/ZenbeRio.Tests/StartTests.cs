@@ -42,7 +42,7 @@ public class StartTests(AppFactory app)
 
         var response = await AppFactory.PostFormAsync(client, "/Account/LogOut", new(), "/ZenbeRioMenu");
 
-        Assert.Equal("/Index", response.Headers.Location?.OriginalString);
+        Assert.Equal("/", response.Headers.Location?.OriginalString);
         Assert.DoesNotContain("Welcome, Admin", await client.GetStringAsync("/ZenbeRioMenu"));
     }
 
