@@ -3,7 +3,7 @@
 # the SQL Server stand-in database on 127.0.0.1.
 set -euo pipefail
 cd "$(dirname "$0")"
-packages=(fonts-dejavu-core)
+packages=(fonts-dejavu-core poppler-utils)
 missing=()
 for p in "${packages[@]}"; do dpkg -s "$p" >/dev/null 2>&1 || missing+=("$p"); done
 if ((${#missing[@]})); then

@@ -75,4 +75,18 @@ public class PrintingController : Controller
             return StatusCode(StatusCodes.Status500InternalServerError, $"Unable to generate outward gate pass {id}. Please contact support.");
         }
     }
+
+    // The receipt a gate pass made (id = ReceiptId), linked from the gate-in and gate-out lists.
+    [HttpGet("ReceiptPdf/{id}")]
+    public async Task<IActionResult> ReceiptPdf(int id, [FromServices] GatePassPdfGenerator gen)
+    {
+        var depotId = HttpContext.Session.GetInt32("DepotId");
+        if (!depotId.HasValue)
+        {
+            return BadRequest("Depot ID not found in session.");
+        }
+
+        var pdf = await gen.GenerateReceiptPdfAsync(id, depotId.Value);
+        return pdf is { Length: > 0 } ? File(pdf, "application/pdf", $"Receipt_{id}.pdf") : NotFound($"Receipt {id} was not found.");
+    }
 }

@@ -8,6 +8,7 @@ using ZenbeRio.Data;
 using ZenbeRio.DataAccess;
 using ZenbeRio.Generic;
 using ZenbeRio.Pages.Functions;
+using ZenbeRio.Printing;
 using ZenbeRio.Services;
 using ZenbeRio.Services.QuickCreate;
 
@@ -33,6 +34,7 @@ builder.Services.AddScoped<IQuickCreateService, ShipperService>();
 builder.Services.AddScoped<IQuickCreateService, TransporterService>();
 builder.Services.AddScoped<IQuickCreateService, VesselService>();
 builder.Services.AddScoped<MobileAuthFilter>();
+builder.Services.AddScoped<GatePassPdfGenerator>();
 
 var app = builder.Build();
 

@@ -3,6 +3,7 @@ using ZenbeRio.Data.Tables;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.EntityFrameworkCore;
+using QuestPDF.Fluent;
 
 namespace ZenbeRio.Pages.Transactions.SurveyUpdate
 {
@@ -130,7 +131,7 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
 
             // The depot shown in the header comes from the session, not from the container's
             // inward record.
-            var pdf = SurveyPdfDocument.CreatePdf(
+            var pdf = new SurveyPdf(
                 dbDepot.DepotName,
                 dbDepot.City,
                 dbDepot.Zipcode,
@@ -138,7 +139,7 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
                 inward,
                 items,
                 imageStoragePath
-            );
+            ).GeneratePdf();
 
             // The download name is built from the bound ContainerNo as given in the request, not
             // from the stored record.
