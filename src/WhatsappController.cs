@@ -44,6 +44,7 @@ public class WhatsappController : Controller
 
         ViewBag.Message = "Message processed.";
         // Returns a fresh model so the form renders empty after a successful post.
+        ModelState.Clear();
         return View(new WhatsAppMessage());
     }
 }
