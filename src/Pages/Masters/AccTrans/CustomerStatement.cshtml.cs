@@ -70,8 +70,8 @@ namespace ZenbeRio.Pages.Masters.AccTrans
                     CustId = x.CustId,
                     CustomerName = x.CustName ?? "",
                     OpeningBalance = x.OpDr - x.OpCr,
-                    Credits = _context.AccTrans.Where(t => t.CustId == x.CustId).Sum(t => t.Credit) ?? 0,
-                    Debits = _context.AccTrans.Where(t => t.CustId == x.CustId).Sum(t => t.Debit) ?? 0
+                    Credits = _context.AccTrans.Where(t => t.CustId == x.CustId).Sum(t => t.Credit),
+                    Debits = _context.AccTrans.Where(t => t.CustId == x.CustId).Sum(t => t.Debit)
                 })
                 .ToListAsync();
         }

@@ -30,7 +30,7 @@ namespace ZenbeRio.Pages.Masters.AccTrans
             AccTran = accTran;
             // The form shows one amount plus a type; a row with a positive credit is treated as
             // CR, otherwise its debit is shown as DR.
-            AccTran.Amount = AccTran.Credit > 0 ? AccTran.Credit ?? 0 : AccTran.Debit ?? 0;
+            AccTran.Amount = AccTran.Credit > 0 ? AccTran.Credit : AccTran.Debit;
             AccTran.AmountType = AccTran.Credit > 0 ? "CR" : "DR";
             await LoadCustomersAsync();
             return Page();

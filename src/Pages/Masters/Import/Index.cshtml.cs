@@ -16,10 +16,12 @@ public class IndexModel : PageModel
     /// </summary>
     private const string PreviewSessionKey = "MasterExcelImportPreview";
     private readonly ZenbeRioDbContext _db;
+    private readonly ILogger<IndexModel> _logger;
 
-    public IndexModel(ZenbeRioDbContext db)
+    public IndexModel(ZenbeRioDbContext db, ILogger<IndexModel> logger)
     {
         _db = db;
+        _logger = logger;
     }
 
     [BindProperty(SupportsGet = true)]
@@ -167,9 +169,10 @@ public class IndexModel : PageModel
             PreviewRows = [];
             Message = $"Imported {entities.Count} {Definition.Name} record(s).";
         }
-        catch (DbUpdateException)
+        catch (DbUpdateException ex)
         {
             await transaction.RollbackAsync();
+            _logger.LogError(ex, "Master import failed for {MasterKey}", SelectedMaster);
             Message = "Import failed because a record conflicts with existing data. Analyze the workbook again.";
         }
         return Page();
@@ -198,10 +201,14 @@ public class IndexModel : PageModel
             HttpContext.Session.Remove(PreviewSessionKey);
             PreviewRows = [];
             Message = $"Removed {removed} {Definition.Name} record(s).";
+            // Cleared so the re-rendered form shows the box unchecked.
+            ConfirmRemoveExisting = false;
+            ModelState.Remove(nameof(ConfirmRemoveExisting));
         }
-        catch (DbUpdateException)
+        catch (DbUpdateException ex)
         {
             await transaction.RollbackAsync();
+            _logger.LogError(ex, "Remove existing master data failed for {MasterKey}", SelectedMaster);
             // DbUpdateException during removal is reported as the records being in use. The
             // rollback leaves every record in place.
             Message = "Existing data was not removed because it is used by transaction records.";

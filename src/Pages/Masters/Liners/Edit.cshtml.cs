@@ -19,7 +19,7 @@ namespace ZenbeRio.Pages.Masters.Liners
         }
 
         [BindProperty]
-        public Data.Tables.Liner Liner { get; set; } = default!;
+        public Data.Tables.Liner Liner { get; set; } = new();
         public SelectList AuthorList { get; set; } = default!;
 
         public async Task<IActionResult> OnGetAsync(int? id)
@@ -71,9 +71,10 @@ namespace ZenbeRio.Pages.Masters.Liners
                 new SelectListItem { Value = "XLLENT", Text = "XLLENT" },
                 new SelectListItem { Value = "ZIM", Text = "ZIM" }
             }, "Value", "Text");
+            // Without an id the form opens empty for a new liner.
             if (id == null)
             {
-                return NotFound();
+                return Page();
             }
 
             var liner = await _context.Liners.FirstOrDefaultAsync(m => m.LineId == id);
@@ -88,13 +89,15 @@ namespace ZenbeRio.Pages.Masters.Liners
         {
             if (!ModelState.IsValid)
             {
+                await OnGetAsync(null);
                 return Page();
             }
 
             var d = await _context.Liners.FindAsync(Liner.LineId);
             if (d == null)
             {
-                return NotFound();
+                if (Liner.LineId != 0) return NotFound();
+                _context.Liners.Add(d = new Data.Tables.Liner { UserCreated = HttpContext.Session.GetString("UserName"), UserCreatedOn = DateTime.Now });
             }
 
             d.LineName = Liner.LineName;

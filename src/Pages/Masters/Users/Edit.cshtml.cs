@@ -106,7 +106,7 @@ namespace ZenbeRio.Pages.Masters.Users
 
             if (!string.IsNullOrWhiteSpace(Users.Password))
             {
-                userInDb.Password = Users.Password;
+                userInDb.Password = ZenbeRioDbContext.HashPassword(Users.Password);
             }
 
             if (SignatureFile != null && SignatureFile.Length > 0)

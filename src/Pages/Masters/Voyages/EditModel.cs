@@ -43,6 +43,7 @@ namespace ZenbeRio.Pages.Masters.Voyages
         {
             if (!ModelState.IsValid)
             {
+                ViewData["VesselId"] = new SelectList(_context.Vessels, "VesselId", "VesselName");
                 return Page();
             }
 
