@@ -317,7 +317,9 @@ public class MastersTests(AppFactory app)
         Assert.False(await Valid("CSQU3054384"));
         Assert.False(await Valid("CSQA3054383"));
         Assert.False(await Valid("CSQU305438"));
-        Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync("/api/container/validate", new { ContainerNo = "" })).StatusCode);
+        var empty = await client.PostAsJsonAsync("/api/container/validate", new { ContainerNo = "" });
+        Assert.Equal(HttpStatusCode.BadRequest, empty.StatusCode);
+        Assert.Contains("Container number required", await empty.Content.ReadAsStringAsync());
         var std = await PostJsonWithTokenAsync(client, "/HouseKeep/CheckIsoStd", new { ContainerNo = "CSQU3054383" });
         Assert.True((await std.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("exists").GetBoolean());
 

@@ -27,6 +27,6 @@ namespace ZenbeRio.Controllers.Api
 
     public class ISOCheckRequest
     {
-        public string ContainerNo { get; set; }
+        public string? ContainerNo { get; set; }
     }
 }
