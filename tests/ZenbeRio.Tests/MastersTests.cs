@@ -217,24 +217,21 @@ public class MastersTests(AppFactory app)
     {
         var client = await app.SignInAsync();
         var template = await client.GetAsync("/Masters/Import?handler=Template&selectedMaster=destinations");
-        using var book = new XLWorkbook(await template.Content.ReadAsStreamAsync());
+        using var book = new XLWorkbook(new MemoryStream(await template.Content.ReadAsByteArrayAsync()));
         var sheet = book.Worksheet(1);
         Assert.Equal("Destination Name", sheet.Cell(1, 1).GetString());
         var (a, b) = (Unique("DEST "), Unique("DEST "));
         sheet.Cell(2, 1).Value = a; sheet.Cell(2, 2).Value = "First";
         sheet.Cell(3, 1).Value = b; sheet.Cell(3, 2).Value = "Second";
         sheet.Cell(4, 1).Value = a; sheet.Cell(4, 2).Value = "Again";
-        using var stream = new MemoryStream();
-        book.SaveAs(stream);
+        byte[] Bytes() { var stream = new MemoryStream(); book.SaveAs(stream); return stream.ToArray(); }
         var url = "/Masters/Import?selectedMaster=destinations";
         async Task<string> Analyze(byte[] bytes) =>
             await PostMultipartAsync(client, url + "&handler=Analyze", new() { ["SelectedMaster"] = "destinations" }, ("ExcelFile", "d.xlsx", bytes), url);
 
-        Assert.Contains("Duplicate row in Excel", await Analyze(stream.ToArray()));
+        Assert.Contains("Duplicate row in Excel", await Analyze(Bytes()));
         sheet.Row(4).Delete();
-        stream.SetLength(0);
-        book.SaveAs(stream);
-        Assert.Contains("Analysis complete. 2 record(s) are ready to import.", await Analyze(stream.ToArray()));
+        Assert.Contains("Analysis complete. 2 record(s) are ready to import.", await Analyze(Bytes()));
         var imported = await AppFactory.PostFormAsync(client, url + "&handler=Import", new() { ["SelectedMaster"] = "destinations" }, url);
         Assert.Contains("Imported 2 Destinations record(s).", await imported.Content.ReadAsStringAsync());
         Assert.Equal("Second", Db(db => db.Destinations.Single(d => d.DestName == b).Description));
