@@ -45,6 +45,7 @@ public class TariffSetupModel : PageModel
     {
         if (!ModelState.IsValid)
         {
+            LinerName = (await _context.Liners.FindAsync(Tariff.LineId))?.LineName ?? "";
             return Page();
         }
         var existingTariff = await _context.Tariffs.FirstOrDefaultAsync(t => t.LineId == Tariff.LineId);
