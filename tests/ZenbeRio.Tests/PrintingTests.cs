@@ -4,6 +4,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using ZenbeRio.Data;
 using ZenbeRio.Data.Tables;
+using ZenbeRio.Pages.Functions;
 
 namespace ZenbeRio.Tests;
 
@@ -100,9 +101,10 @@ public class PrintingTests(AppFactory app)
         var place = new Place { PlaceName = "Port " + tag, Description = "P" };
         var dest = new Destination { DestName = "Dest " + tag, Description = "D" };
         var trans = new Transporter { TransName = "Trans " + tag };
-        var s20 = new SizeAndType { InLength = "20", InHeight = "8.6", IsoName = "22G1", SizeType = "20GP", SizeTypeDesc = "20" };
-        var s40 = new SizeAndType { InLength = "40", InHeight = "9.6", IsoName = "45G1", SizeType = "40HC", SizeTypeDesc = "40" };
-        db.AddRange(liner, shipper, place, dest, trans, s20, s40);
+        await new CommonFunctions().SeedSizeAndTypesAsync(db);
+        var s20 = await db.SizeAndTypes.FirstAsync(s => s.IsoName == "22G1");
+        var s40 = await db.SizeAndTypes.FirstAsync(s => s.IsoName == "45G1");
+        db.AddRange(liner, shipper, place, dest, trans);
         await db.SaveChangesAsync();
 
         var no = Random.Shared.Next(1000000, 9999999);
