@@ -51,21 +51,21 @@ namespace ZenbeRio.Pages
             // 00:00 tomorrow is left out.
             DateTime tomorrow = today.AddDays(1);
 
-            CurrentStock = await _context.V_CurrentStock
+            CurrentStock = await _context.V_Inwards
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => (depotId == null || x.DepotId == depotId) && x.OutPassId == 0)
                 .CountAsync();
 
             // Sizes are compared as the exact strings "20" and "40".
-            Stock20 = await _context.V_CurrentStock
+            Stock20 = await _context.V_Inwards
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => (depotId == null || x.DepotId == depotId) && x.OutPassId == 0)
                 .Where(x => x.SizeNo == "20")
                 .CountAsync();
 
-            Stock40 = await _context.V_CurrentStock
+            Stock40 = await _context.V_Inwards
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => (depotId == null || x.DepotId == depotId) && x.OutPassId == 0)
                 .Where(x => x.SizeNo == "40")
                 .CountAsync();
 
@@ -76,71 +76,73 @@ namespace ZenbeRio.Pages
             TodayInward = await _context.V_Inwards
                 .AsNoTracking()
                 .Where(x => depotId == null || x.DepotId == depotId)
-                .Where(x => x.DateIn >= today && x.DateIn < tomorrow)
+                .Where(x => x.InPassDate >= today && x.InPassDate < tomorrow)
                 .CountAsync();
 
             TodayOutward = await _context.V_Outwards
                 .AsNoTracking()
                 .Where(x => depotId == null || x.DepotId == depotId)
-                .Where(x => x.ReleaseDateTime >= today && x.ReleaseDateTime < tomorrow)
+                .Where(x => x.OutPassDate >= today && x.OutPassDate < tomorrow)
                 .CountAsync();
 
-            // Passes are split by PassType and dated by DateIn, both for inward and outward
-            // passes.
-            TodayInwardPasses = await _context.V_Passes
+            TodayInwardPasses = await _context.Inwards
                 .AsNoTracking()
                 .Where(x => depotId == null || x.DepotId == depotId)
-                .Where(x => x.PassType == "Inward" && x.DateIn >= today && x.DateIn < tomorrow)
+                .Where(x => x.InPassDate >= today && x.InPassDate < tomorrow)
                 .CountAsync();
 
-            TodayOutwardPasses = await _context.V_Passes
+            TodayOutwardPasses = await _context.Outwards
                 .AsNoTracking()
                 .Where(x => depotId == null || x.DepotId == depotId)
-                .Where(x => x.PassType == "Outward" && x.DateIn >= today && x.DateIn < tomorrow)
+                .Where(x => x.OutPassDate >= today && x.OutPassDate < tomorrow)
                 .CountAsync();
 
-            PendingSurvey = await _context.V_PendingSurvey
+            // Draft surveys belong to no gate pass yet, so to no depot.
+            PendingSurvey = await _context.SurveyHeaders
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => x.Status == "Draft")
                 .CountAsync();
 
             // Counts surveys pending since at least 24 hours before now, not since the start of
             // today.
-            PendingSurveyOver24Hours = await _context.V_PendingSurvey
+            PendingSurveyOver24Hours = await _context.SurveyHeaders
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
-                .Where(x => x.DateIn <= DateTime.Now.AddHours(-24))
+                .Where(x => x.Status == "Draft")
+                .Where(x => x.CreatedOn <= DateTime.Now.AddHours(-24))
                 .CountAsync();
 
-            UnderRepair = await _context.V_RepairInProgress
+            // Boxes in stock whose latest status is UR (under repair).
+            UnderRepair = await _context.V_Inwards
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => (depotId == null || x.DepotId == depotId) && x.OutPassId == 0 && x.Status == "UR")
                 .CountAsync();
 
-            AwaitingApproval = await _context.V_AwaitingApproval
+            AwaitingApproval = await _context.Estimates
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => depotId == null || _context.Inwards.Any(i => i.InPassId == x.InPassId && i.DepotId == depotId))
+                .Where(x => x.EstimateItems.Any(i => !i.IsApproved))
                 .CountAsync();
 
-            PendingEstimates = await _context.V_PendingEstimates
+            PendingEstimates = await _context.Estimates
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => depotId == null || _context.Inwards.Any(i => i.InPassId == x.InPassId && i.DepotId == depotId))
+                .Where(x => x.Status == "Draft")
                 .CountAsync();
 
-            MissingLocations = await _context.V_MissingLocations
+            MissingLocations = await _context.InTrans
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId)
+                .Where(x => (depotId == null || x.Inward!.DepotId == depotId) && x.OutPassId == null && (x.Location == null || x.Location == ""))
                 .CountAsync();
 
-            var stockRows = _context.V_CurrentStock
+            var stockRows = _context.V_Inwards
                 .AsNoTracking()
-                .Where(x => depotId == null || x.DepotId == depotId);
+                .Where(x => (depotId == null || x.DepotId == depotId) && x.OutPassId == 0);
 
             // The grouping runs in memory, so every stock row's liner and size is loaded first.
             // Null liners are merged into "Unknown". Other sizes are left out of Total and so do
             // not affect the ranking.
             LinerStocks = (await stockRows
-                .Select(x => new { LinerName = x.LinerName ?? "Unknown", x.SizeNo })
+                .Select(x => new { LinerName = x.LineName ?? "Unknown", x.SizeNo })
                 .ToListAsync())
                 .GroupBy(x => x.LinerName)
                 .Select(grouped => new LinerStockRow(
@@ -151,59 +153,34 @@ namespace ZenbeRio.Pages
                 .Take(10)
                 .ToList();
 
-            // Matched as written. Whether case matters depends on the database collation.
-            var inTypes = new[]
-            {
-                "LaidenIn",
-                "LaidenInRepaired",
-                "LaidenPendingSurvey",
-                "laidenindamagereceived",
-                "laidenindamageapproved"
-            };
-
-            var outTypes = new[]
-            {
-                "LaidenOut",
-                "LaidenOutPendingSurvey",
-                "LaidenOutPendingGateout",
-                "laidenoutdamageforsurvey",
-                "laidenoutdamageapproved"
-            };
-
             // Both projections need the same member names and types so that Concat can join them
             // into one query.
             var inwardMovements = _context.Inwards
                 .AsNoTracking()
                 .Include(x => x.Customer)
-                .Include(x => x.GatePass)
-                .Where(x => (depotId == null || x.DepotId == depotId)
-                    && x.InwardType != null
-                    && inTypes.Contains(x.InwardType))
+                .Where(x => depotId == null || x.DepotId == depotId)
                 .Select(x => new
                 {
-                    MovementDate = x.DateIn,
+                    MovementDate = x.InPassDate,
                     Movement = "In",
-                    PassNumber = x.GatePass != null ? x.GatePass.PassNumber : x.GatePassNumber,
-                    Customer = x.Customer != null ? x.Customer.CustomerName : null,
-                    Containers = 1,
-                    PageUrl = "/Inwards/Index"
+                    PassNumber = x.InPassId.ToString(),
+                    Customer = x.Customer != null ? x.Customer.CustName : null,
+                    Containers = _context.InTrans.Count(t => t.InPassId == x.InPassId),
+                    PageUrl = "/Transactions/BoxIn/Index"
                 });
 
             var outwardMovements = _context.Outwards
                 .AsNoTracking()
                 .Include(x => x.Customer)
-                .Include(x => x.GatePass)
-                .Where(x => (depotId == null || x.DepotId == depotId)
-                    && x.OutwardType != null
-                    && outTypes.Contains(x.OutwardType))
+                .Where(x => depotId == null || x.DepotId == depotId)
                 .Select(x => new
                 {
-                    MovementDate = x.ReleaseDateTime,
+                    MovementDate = x.OutPassDate,
                     Movement = "Out",
-                    PassNumber = x.GatePass != null ? x.GatePass.PassNumber : x.GatePassNumber,
-                    Customer = x.Customer != null ? x.Customer.CustomerName : null,
-                    Containers = 1,
-                    PageUrl = "/Outwards/Index"
+                    PassNumber = x.OutPassId.ToString(),
+                    Customer = x.Customer != null ? x.Customer.CustName : null,
+                    Containers = _context.OutTrans.Count(t => t.OutPassId == x.OutPassId),
+                    PageUrl = "/Transactions/BoxOut/Index"
                 });
 
             // The sort and the limit of ten run in the database. The list is sorted again after

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using ZenbeRio.Data;
-using ZenbeRio.Models;
 
 namespace ZenbeRio.Pages.Reports.LinerStocks
 {
