@@ -18,7 +18,7 @@ namespace ZenbeRio.Pages.Reports.BoxOut
         public DateTime FromDate { get; set; } = DateTime.Today;
 
         [BindProperty(SupportsGet = true)]
-        public DateTime ToDate { get; set; } = DateTime.Today;
+        public DateTime ToDate { get; set; } = DateTime.Today.AddDays(1).AddMinutes(-1); // end of today (23:59)
         [BindProperty(SupportsGet = true)]
         public string SearchLineName { get; set; }
         [BindProperty(SupportsGet = true)]
