@@ -46,7 +46,7 @@ public class ReportsTests(AppFactory app)
         foreach (var box in boxes)
         {
             var sizeTypeId = (await db.SizeAndTypes.FirstAsync(s => s.IsoName == box.Iso)).SizetypeId;
-            var inward = new Inward { InPassDate = box.In, LineId = line.LineId, CustId = customer.CustId, MoveId = 1, DepotId = depotId, VehicleNo = "TN01" };
+            var inward = new Inward { InPassId = (await db.Inwards.MaxAsync(i => (int?)i.InPassId) ?? 0) + 1, InPassDate = box.In, LineId = line.LineId, CustId = customer.CustId, MoveId = 1, DepotId = depotId, VehicleNo = "TN01" };
             db.Inwards.Add(inward);
             await db.SaveChangesAsync();
             db.InTrans.Add(new InTran { InPassId = inward.InPassId, ContainerNo = box.ContainerNo, SizeTypeId = sizeTypeId, Serial = 1 });
@@ -179,7 +179,7 @@ public class ReportsTests(AppFactory app)
     [Fact]
     public async Task Report_template_columns_drive_the_paged_searchable_activity_report_and_its_exports()
     {
-        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddHours(1))).ToArray();
+        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddSeconds(i))).ToArray();
         var lineId = await SeedLineAsync("Actv Line", boxes);
         var client = await ClientAsync();
         var template = $"/HouseKeep/ReportTemplate/ReportTemplate?LineId={lineId}&RepName=Inward";
@@ -198,6 +198,8 @@ public class ReportsTests(AppFactory app)
         Assert.Contains("<td>21</td>", page2);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(page2, "ACTV00000").Count);
         Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(await client.GetStringAsync(report + "&Search=0000017"), "ACTV00000").Count);
+        Assert.Contains("No valid template available", await client.GetStringAsync(report.Replace("Inward", "Stock")));
+        Assert.DoesNotContain("No valid template available", await client.GetStringAsync(report));
 
         var one = (await WorkbookAsync(await client.GetAsync(report + "&handler=ExportExcel"))).Worksheet("Report");
         Assert.Equal(new[] { "SL", "Container No.", "Size" }, new[] { one.Cell(4, 1).GetString(), one.Cell(4, 2).GetString(), one.Cell(4, 3).GetString() });

@@ -33,7 +33,6 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
             ReportData = new List<Dictionary<string, object>>();
         }
 
-        [TempData]
         public string ErrorMessage { get; set; }
         [BindProperty(SupportsGet = true)]
         public DateTime? FromDate { get; set; }
