@@ -232,6 +232,14 @@ public class ReportsTests(AppFactory app)
         var before = await client.GetStringAsync("/Home");
         var late = Today.AddHours(23).AddMinutes(50);
         await SeedLineAsync("Dash Line", Enumerable.Range(1, 25).Select(i => new Box($"DASH{i:0000000}", i <= 13 ? "22G1" : "45G1", late, i == 1 ? late.AddMinutes(5) : null)).ToArray());
+        using (var scope = app.Services.CreateScope())
+        {
+            var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
+            var box = await db.InTrans.FirstAsync(t => t.ContainerNo == "DASH0000002");
+            db.ContStatuses.Add(new ContStatus { BoxStatus = "UR", ContainerNo = box.ContainerNo!, InPassId = box.InPassId!.Value, InTranId = box.InTranId, StatusDate = late });
+            db.SurveyHeaders.Add(new SurveyHeader { ContainerNo = "DASH0000099", Surveyor = "S", Status = "Draft", CreatedBy = "Admin", SurveyDate = Today, CreatedOn = DateTime.Now });
+            await db.SaveChangesAsync();
+        }
 
         var redirect = await client.GetAsync("/Dashboard");
         Assert.Equal("/Home", redirect.Headers.Location?.OriginalString);
@@ -240,6 +248,8 @@ public class ReportsTests(AppFactory app)
         Assert.Equal(Card(before, "Current stock") + 24, Card(home, "Current stock"));
         Assert.Equal(Card(before, "Gated in today") + 25, Card(home, "Gated in today"));
         Assert.Equal(Card(before, "Gated out today") + 1, Card(home, "Gated out today"));
+        Assert.Equal(Card(before, "Under repair") + 1, Card(home, "Under repair"));
+        Assert.Equal(Card(before, "Pending surveys") + 1, Card(home, "Pending surveys"));
         Assert.Matches(@"<td>Out</td><td><a href=""/Transactions/BoxOut/Index"">\d+</a></td><td>Dash Line Cust</td><td class=""text-end"">1</td>", home);
     }
 
