@@ -23,8 +23,7 @@ public class ReportsTests(AppFactory app)
         var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
         if (!await db.ContainerDepots.AnyAsync())
             db.ContainerDepots.Add(new ContainerDepot { DepotName = "Main Depot", DisplayName = "Main Depot", Emailid = "depot@example.com" });
-        foreach (var iso in new[] { "22G1", "45G1" }.Where(i => !db.SizeAndTypes.Any(s => s.IsoName == i)))
-            db.SizeAndTypes.Add(new SizeAndType { IsoName = iso, SizeType = iso[0] == '2' ? "20GP" : "40HC", SizeTypeDesc = iso, InLength = iso[..1], InHeight = iso[1..2] });
+        await new ZenbeRio.Pages.Functions.CommonFunctions().SeedSizeAndTypesAsync(db);
         var customer = new Customer { CustName = lineName + " Cust", Emailid = "c@example.com" };
         db.Customers.Add(customer);
         await db.SaveChangesAsync();
