@@ -371,8 +371,7 @@ namespace ZenbeRio.Data
             modelBuilder.Entity<ContStatus>().ToTable("ContStatuses");
 
             modelBuilder.Entity<InTran>()
-       .HasIndex(x => x.ContainerNo)
-       .IsUnique(true);
+       .HasIndex(x => x.ContainerNo);
 
 
 

@@ -466,7 +466,8 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                         WashTypeId = row.WashTypeId,
                         Location = row.Location,
                         Remarks = row.Remarks,
-                        MailSent = "No"
+                        MailSent = "No",
+                        OutPassId = 0
                     };
 
                     inTrans.Add(inTran);
@@ -606,7 +607,7 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                             TempData["Warning"] =
                                 "EDI Configuration missing! This liner requires EDI. Please update Liner EDI Settings.";
 
-                            return Page();
+                            return RedirectToPage("Index");
                         }
                     }
                     foreach (var row in validRows)

@@ -27,31 +27,27 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
         public async Task<IActionResult> OnGetAsync()
         {
             // Customer, line and movement are inner joins, so a pass lacking any of them is
-            // dropped; transaction, vessel link, vessel and size are left joins and may come back
+            // dropped; transaction, vessel and size are left joins and may come back
             // null.
-            var baseQuery = from inward in _context.Inward
-                            join cust in _context.Customers on inward.CustSerial equals cust.CustSerial
-                            join liner in _context.Liners on inward.LineSerial equals liner.LineSerial
-                            join movement in _context.Movements on inward.MoveSerial equals movement.MoveSerial
-                            join tran in _context.InTrans on inward.InTransSerial equals tran.InTransSerial into tranGroup
+            var baseQuery = from inward in _context.Inwards
+                            join cust in _context.Customers on inward.CustId equals cust.CustId
+                            join liner in _context.Liners on inward.LineId equals liner.LineId
+                            join movement in _context.Movements on inward.MoveId equals movement.MoveId
+                            join tran in _context.InTrans on inward.InPassId equals tran.InPassId into tranGroup
                             from tran in tranGroup.DefaultIfEmpty()
-                            join iw in _context.IWVessels on inward.InPassId equals iw.InPassId into iwGroup
-                            from iw in iwGroup.DefaultIfEmpty()
-                            join vessel in _context.Vessels on iw.VesselSerial equals vessel.VesselSerial into vesselGroup
+                            join vessel in _context.Vessels on inward.VesselId equals vessel.VesselId into vesselGroup
                             from vessel in vesselGroup.DefaultIfEmpty()
-                            join size in _context.SizeAndTypes on tran.IsoSztpCode equals size.IsoSztpCode into sizeGroup
+                            join size in _context.SizeAndTypes on tran.SizeTypeId equals size.SizetypeId into sizeGroup
                             from size in sizeGroup.DefaultIfEmpty()
                             where inward.InPassDate.Date == SelectedDate.Date
-                            select new { inward, tran, cust, liner, movement, vessel, size, ReceiptNo = inward.ReceiptNo };
-            // The term is trimmed and matched as a substring against pass id text, pass code,
-            // container number, vessel name and customer name; a blank term leaves the day's list
-            // unfiltered.
+                            select new { inward, tran, cust, liner, movement, vessel, size, ReceiptNo = _context.Receipts.Where(r => r.InPassId == inward.InPassId).Select(r => (int?)r.ReceiptId).FirstOrDefault() };
+            // The term is trimmed and matched as a substring against pass id text, container number,
+            // vessel name and customer name; a blank term leaves the day's list unfiltered.
             if (!string.IsNullOrWhiteSpace(SearchTerm))
             {
                 var term = SearchTerm.Trim();
                 baseQuery = baseQuery.Where(x =>
                     x.inward.InPassId.ToString().Contains(term) ||
-                    x.inward.InPassCode.Contains(term) ||
                     (x.tran!=null && x.tran.ContainerNo.Contains(term)) ||
                     x.vessel.VesselName.Contains(term) ||
                     (x.cust!=null && x.cust.CustName.Contains(term)));

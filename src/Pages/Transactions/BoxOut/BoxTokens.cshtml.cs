@@ -18,7 +18,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
         }
 
         [BindProperty(SupportsGet = true)]
-        public string ViewType { get; set; }
+        public string? ViewType { get; set; }
 
         [BindProperty(SupportsGet = true)]
         public DateTime? FromDate { get; set; }

@@ -592,9 +592,8 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 						TempData["Warning"] =
 							"EDI Configuration missing! This liner requires EDI.";
 
-						// Returns the page without the success message or redirect, even though
-						// the outward is already committed.
-						return Page();
+						// The outward is already committed: back to the list with the warning only.
+						return RedirectToPage("Index");
 					}
 				}
 
