@@ -71,7 +71,8 @@ public class GateTests(AppFactory app)
     static string Box() => "GATU" + Random.Shared.Next(1000000, 9999999);
     static string Vehicle() => "TN" + Random.Shared.Next(10000000, 99999999);
 
-    async Task<HttpResponseMessage> GateIn(HttpClient c, (int Line, int Cust) p, string mode, params (string No, int Size)[] boxes)
+    // The gate-in form as a browser posts it.
+    async Task<Dictionary<string, string>> InForm((int Line, int Cust) p, string mode, params (string No, int Size)[] boxes)
     {
         var m = await M();
         var f = new Dictionary<string, string>
@@ -86,8 +87,11 @@ public class GateTests(AppFactory app)
             f[$"Entry.InTranItems[{i}].ContainerNo"] = boxes[i].No;
             f[$"Entry.InTranItems[{i}].SizeTypeId"] = $"{boxes[i].Size}";
         }
-        return await AppFactory.PostFormAsync(c, "/Transactions/BoxIn/Create", f);
+        return f;
     }
+
+    async Task<HttpResponseMessage> GateIn(HttpClient c, (int Line, int Cust) p, string mode, params (string No, int Size)[] boxes) =>
+        await AppFactory.PostFormAsync(c, "/Transactions/BoxIn/Create", await InForm(p, mode, boxes));
 
     async Task<HttpResponseMessage> GateOut(HttpClient c, (int Line, int Cust) p, string mode, string vehicle, string? booking, params (string No, int Size)[] boxes)
     {
@@ -230,24 +234,11 @@ public class GateTests(AppFactory app)
         Assert.Contains($"survey #{surveyId}", await Text(asked));
         Assert.False(await Db(db => db.InTrans.AnyAsync(t => t.ContainerNo == a)));
 
-        var f = new Dictionary<string, string> { ["SurveyMatchDecision"] = "Yes" };
-        var form = await GateInForm(p, (a, m.S20));
-        foreach (var kv in form) f[kv.Key] = kv.Value;
+        var f = await InForm(p, "CREDIT", (a, m.S20));
+        f["SurveyMatchDecision"] = "Yes";
         Assert.Equal(HttpStatusCode.Redirect, (await AppFactory.PostFormAsync(c, "/Transactions/BoxIn/Create", f)).StatusCode);
         var survey = await Db(db => db.SurveyHeaders.AsNoTracking().SingleAsync(s => s.SurveyId == surveyId));
         Assert.Equal(("Linked", (await Tran(a)).InPassId), (survey.Status, survey.InPassId));
-    }
-
-    async Task<Dictionary<string, string>> GateInForm((int Line, int Cust) p, (string No, int Size) box)
-    {
-        var m = await M();
-        return new()
-        {
-            ["Entry.InPassDate"] = DateTime.Today.ToString("yyyy-MM-dd"), ["Entry.InPassTime"] = "11:00", ["Entry.VehicleNo"] = Vehicle(),
-            ["Entry.LineId"] = $"{p.Line}", ["Entry.CustId"] = $"{p.Cust}", ["Entry.ShipperId"] = $"{m.Shipper}", ["Entry.MoveId"] = "1",
-            ["Entry.PlaceId"] = $"{m.Place}", ["Entry.TransId"] = $"{m.Trans}", ["Entry.DriverId"] = $"{m.Driver}",
-            ["Entry.Payment.PaymentMode"] = "CREDIT", ["Entry.InTranItems[0].ContainerNo"] = box.No, ["Entry.InTranItems[0].SizeTypeId"] = $"{box.Size}"
-        };
     }
 
     [Fact]
@@ -267,7 +258,7 @@ public class GateTests(AppFactory app)
         Assert.Contains(a, list);
         Assert.DoesNotContain(b, list);
 
-        var f = await GateInForm(p, (a, m.S20));
+        var f = await InForm(p, "CREDIT", (a, m.S20));
         f["Entry.InPassId"] = $"{pa}";
         f["Entry.VehicleNo"] = "TN22ED0001";
         f["Entry.InTranItems[0].InTranId"] = $"{(await Tran(a)).InTranId}";

@@ -19,7 +19,7 @@ namespace ZenbeRio.Pages.Services
 
         public static string BuildCodecoOutward(V_Outwards v, LinerEdi? cfg, string reference) =>
             Build(cfg, reference, "36", v.OutPassId, v.AuthorId, v.ContainerNo, v.IsoName, "2", v.OutPassDate,
-                v.VehicleNo, "BN", v.BookingNo, v.SealNo, v.PayLoad, null);
+                v.VehicleNo, "BN", v.BookingNo, v.SealNo, null, null);
 
         public static string EdiAfterRepairStarted(V_Inwards v, LinerEdi? cfg, string reference, DateTime statusDate) =>
             Build(cfg, reference, "34", v.InPassId, v.AuthorId, v.ContainerNo, v.IsoName, "3", statusDate,
