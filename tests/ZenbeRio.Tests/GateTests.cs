@@ -20,24 +20,27 @@ public class GateTests(AppFactory app)
     {
         var admin = await app.SignInAsync();
         await AppFactory.PostFormAsync(admin, "/DbProcedures/ZenbeRioProcedures?handler=ReWriteAll", new(), "/DbProcedures/ZenbeRioProcedures");
+        await admin.GetStringAsync("/Masters/SizeAndTypes");   // the page adds the standard ISO size types
         return await Db(async db =>
         {
-            if (!db.ContainerDepots.Any())
-                db.ContainerDepots.Add(new ContainerDepot { DepotName = "Main Depot", DisplayName = "Main Depot", Emailid = "depot@example.com", State = "Tamil Nadu", City = "Chennai" });
+            // Sign-in takes the first depot's state into the session; the GST rules need one.
+            var depot = db.ContainerDepots.OrderBy(d => d.DisplayName ?? d.DepotName).FirstOrDefault();
+            if (depot == null)
+                db.ContainerDepots.Add(depot = new ContainerDepot { DepotName = "Main Depot", DisplayName = "Main Depot", Emailid = "depot@example.com", City = "Chennai" });
+            if (string.IsNullOrEmpty(depot.State))
+                depot.State = "Tamil Nadu";
             foreach (var (group, module) in new[] { ("INWARD", "BoxIn"), ("OUTWARD", "BoxOut") })
                 db.RemeConfigs.Add(new RemeConfig { ConfigGroup = group, ModuleName = module, ConfigKey = "ReceiptRequired", ConfigValue = "true", IsActive = true });
-            var sizes = new[] { ("20", "22G1"), ("40", "45G1"), ("45", "L5G1") }
-                .Select(s => new SizeAndType { InLength = s.Item1, InHeight = "8", IsoName = s.Item2, SizeType = s.Item2, SizeTypeDesc = s.Item2 }).ToList();
-            db.SizeAndTypes.AddRange(sizes);
+            var odd = new SizeAndType { InLength = "45", InHeight = "9.6", IsoName = "L5G1", SizeType = "45HC", SizeTypeDesc = "45' High Cube" };
             var shipper = new Shipper { ShipperName = "Gate Shipper" };
             var place = new Place { PlaceName = "Chennai Port", Description = "Port" };
             var trans = new Transporter { TransName = "Gate Transport" };
             var dest = new Destination { DestName = "ICD", Description = "ICD" };
             var driver = new Driver { DriverName = "Ravi", AadhaarNo = "1", ContactNo = "9", LicenseNo = "L1" };
-            db.AddRange(shipper, place, trans, dest, driver);
+            db.AddRange(odd, shipper, place, trans, dest, driver);
             await db.SaveChangesAsync();
-            var state = db.ContainerDepots.OrderBy(d => d.DisplayName ?? d.DepotName).First().State ?? "";
-            return new Masters(sizes[0].SizetypeId, sizes[1].SizetypeId, sizes[2].SizetypeId, shipper.ShipperId, place.PlaceId, trans.TransId, dest.DestId, driver.DriverId, state);
+            int Size(string iso) => db.SizeAndTypes.First(s => s.IsoName == iso).SizetypeId;
+            return new Masters(Size("22G1"), Size("45G1"), odd.SizetypeId, shipper.ShipperId, place.PlaceId, trans.TransId, dest.DestId, driver.DriverId, depot.State);
         });
     }
 
