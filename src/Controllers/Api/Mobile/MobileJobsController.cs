@@ -71,7 +71,7 @@ namespace ZenbeRio.Controllers.Api.Mobile
 
                     StatusOn = _context.V_Inwards
                         .Where(v => v.InPassId == e.InPassId)
-                        .Select(v => v.Status)
+                        .Select(v => v.StatusOn)
                         .FirstOrDefault()
                 })
                 .Take(100)

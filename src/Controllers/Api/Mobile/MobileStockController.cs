@@ -18,7 +18,7 @@ namespace ZenbeRio.Controllers.Api.Mobile
         // GET /api/mobile/stock?q=ABCD
         // Suggest currently-in-depot containers whose number contains the typed text.
         [HttpGet]
-        public async Task<IActionResult> Search([FromQuery] string q)
+        public async Task<IActionResult> Search([FromQuery] string? q)
         {
             // Empty or whitespace-only input would match every in-depot container, so it is
             // rejected before querying.

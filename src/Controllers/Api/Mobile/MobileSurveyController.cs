@@ -269,7 +269,7 @@ public class MobileSurveyController : ControllerBase
 
     /// <summary>Return all survey items saved against the container</summary>
     [HttpGet]
-    public async Task<IActionResult> List([FromQuery] string containerNo)
+    public async Task<IActionResult> List([FromQuery] string? containerNo)
     {
         if (string.IsNullOrWhiteSpace(containerNo))
         {
@@ -594,7 +594,7 @@ public class MobileSurveyController : ControllerBase
     // ═══════════════════════════════
 
     public record CreateSurveyRequest(
-        string ContainerNo,
+        string? ContainerNo,
         int? SizeTypeId,
         string? Remarks
     );
