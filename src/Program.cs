@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.Extensions.FileProviders;
@@ -52,7 +53,8 @@ if (!app.Environment.IsDevelopment())
 app.UseStaticFiles();
 var imageRoot = OperatingSystem.IsWindows() ? @"D:\ZenbeRioData" : "/var/ZenbeRioData";
 Directory.CreateDirectory(imageRoot);
-app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(imageRoot), RequestPath = "/files" });
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(imageRoot), RequestPath = "/files",
+    ContentTypeProvider = new FileExtensionContentTypeProvider { Mappings = { [".heic"] = "image/heic", [".heif"] = "image/heif" } } });
 app.UseRouting();
 app.UseSession();
 app.UseAuthentication();
