@@ -244,7 +244,7 @@ public class MobileTests(AppFactory app)
         }
         using var scope = app.Services.CreateScope();
         var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
-        var inward = new Inward { InPassDate = DateTime.Now, MoveId = 1, TokenNo = 1 };
+        var inward = new Inward { InPassId = (await db.Inwards.MaxAsync(i => (int?)i.InPassId) ?? 0) + 1, InPassDate = DateTime.Now, MoveId = 1, TokenNo = 1 };
         db.Inwards.Add(inward);
         await db.SaveChangesAsync();
         var tran = new InTran { InPassId = inward.InPassId, ContainerNo = cn, Serial = 1 };
