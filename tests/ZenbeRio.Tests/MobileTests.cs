@@ -177,6 +177,8 @@ public class MobileTests(AppFactory app)
         Assert.Equal(url, list.GetProperty("data")[0].GetProperty("images")[0].GetProperty("imagePath").GetString());
         Assert.Equal(HttpStatusCode.NotFound, (await AddItemAsync(client, new { ContainerNo = NewContainerNo() })).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await AddItemAsync(client, new { ContainerNo = cn, PanelNo = "3" })).StatusCode);
+        var noFile = await client.PostAsync($"/api/mobile/survey/{itemId}/image", new MultipartFormDataContent { { new StringContent("x"), "Other" } });
+        Assert.Equal("Image file is required.", (await Json(noFile)).GetProperty("message").GetString());
     }
 
     [Fact]

@@ -499,7 +499,7 @@ public class MobileSurveyController : ControllerBase
 
     /// <summary>Upload image for a survey item</summary>
     [HttpPost("{surveyItemId:int}/image")]
-    public async Task<IActionResult> UploadImage(int surveyItemId, IFormFile ImageFile)
+    public async Task<IActionResult> UploadImage(int surveyItemId, IFormFile? ImageFile)
     {
         if (ImageFile == null || ImageFile.Length == 0)
         {
