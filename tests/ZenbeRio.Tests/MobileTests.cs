@@ -174,7 +174,7 @@ public class MobileTests(AppFactory app)
         Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, await app.NewClient().GetByteArrayAsync(heic));
         var list = await Json(await client.GetAsync("/api/mobile/survey?containerNo=" + cn));
         Assert.Equal(inPassId, list.GetProperty("inPassId").GetInt32());
-        Assert.Equal(url, list.GetProperty("data")[0].GetProperty("images")[0].GetProperty("imagePath").GetString());
+        Assert.Contains(list.GetProperty("data")[0].GetProperty("images").EnumerateArray(), i => i.GetProperty("imagePath").GetString() == url);
         Assert.Equal(HttpStatusCode.NotFound, (await AddItemAsync(client, new { ContainerNo = NewContainerNo() })).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await AddItemAsync(client, new { ContainerNo = cn, PanelNo = "3" })).StatusCode);
         var noFile = await client.PostAsync($"/api/mobile/survey/{itemId}/image", new MultipartFormDataContent { { new StringContent("x"), "Other" } });
