@@ -131,7 +131,7 @@ namespace ZenbeRio.Pages
 
             MissingLocations = await _context.InTrans
                 .AsNoTracking()
-                .Where(x => (depotId == null || x.Inward!.DepotId == depotId) && x.OutPassId == null && (x.Location == null || x.Location == ""))
+                .Where(x => (depotId == null || x.Inward!.DepotId == depotId) && (x.OutPassId ?? 0) == 0 && (x.Location == null || x.Location == ""))
                 .CountAsync();
 
             var stockRows = _context.V_Inwards
