@@ -3,7 +3,7 @@
 # the SQL Server stand-in database on 127.0.0.1.
 set -euo pipefail
 cd "$(dirname "$0")"
-packages=(fonts-dejavu-core)
+packages=(fonts-dejavu-core python3-aiosmtpd)
 missing=()
 for p in "${packages[@]}"; do dpkg -s "$p" >/dev/null 2>&1 || missing+=("$p"); done
 if ((${#missing[@]})); then
@@ -11,3 +11,4 @@ if ((${#missing[@]})); then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}"
 fi
 bash stubs/SqlServer/start-mariadb.sh
+bash stubs/Smtp/start-smtp.sh

@@ -410,8 +410,8 @@ ORDER BY Dt
     private static bool IsArrival(ZimEdiRow r)
     {
         return r.MoveType == "IN" &&
-               r.MoveName != "BY ROAD" &&
-               r.MoveName != "BY WAGON";
+               !string.Equals(r.MoveName, "BY ROAD", StringComparison.OrdinalIgnoreCase) &&
+               !string.Equals(r.MoveName, "BY WAGON", StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
@@ -425,8 +425,7 @@ ORDER BY Dt
     }
 
     /// <summary>
-    /// Load and discharge ignore MoveType and match only on MoveName, with an exact, case-sensitive
-    /// comparison.
+    /// Load and discharge ignore MoveType and match only on MoveName.
     /// </summary>
     private static bool IsLoad(ZimEdiRow r)
     {
@@ -435,7 +434,7 @@ ORDER BY Dt
 
     private static bool IsDisc(ZimEdiRow r)
     {
-        return r.MoveName == "FROM VESSEL";
+        return string.Equals(r.MoveName, "FROM VESSEL", StringComparison.OrdinalIgnoreCase);
     }
 
     // ================= EDI GENERATOR =================
@@ -547,7 +546,7 @@ ORDER BY Dt
             ediText = ediText.Replace("\r\n", "\n");
             ediText = ediText.Replace("\n", "\r\n");
 
-            File.WriteAllText(path, ediText, new UTF8Encoding(false));
+            System.IO.File.WriteAllText(path, ediText, new UTF8Encoding(false));
 
             // EMAIL SETTING
             var email = db.Emails.FirstOrDefault();
@@ -606,7 +605,7 @@ AND (MailSent IS NULL OR MailSent='No')",
                     else
                     {
                         db.Database.ExecuteSqlRaw(@"
-UPDATE TransOut
+UPDATE OutTrans
 SET MailSent='Yes',
     MailSentOn=GETDATE()
 WHERE OutTranId=@Id
