@@ -53,7 +53,7 @@ namespace ZenbeRio.Pages.Transactions.StatusUpdate
             InTranRecord = await _context.InTrans
                 .OrderByDescending(t => t.InTranId)
                 .FirstOrDefaultAsync(t => t.ContainerNo == cno
-                                       && t.OutPassId == 0
+                                       && (t.OutPassId ?? 0) == 0
                                        && t.DontLift == "Yes");
 
             if (InTranRecord == null)

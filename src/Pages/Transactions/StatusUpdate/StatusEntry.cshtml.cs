@@ -219,7 +219,7 @@ private string StoredContainerNo
         // 1. Check stock
         var inwardRecord = await _context.InTrans
             .AsNoTracking()
-            .FirstOrDefaultAsync(t => t.ContainerNo == containerNo && t.OutPassId == 0);
+            .FirstOrDefaultAsync(t => t.ContainerNo == containerNo && (t.OutPassId ?? 0) == 0);
 
         if (inwardRecord == null)
             return "Rejected - Not in Stock";
