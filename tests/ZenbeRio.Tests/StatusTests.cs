@@ -23,10 +23,12 @@ public class StatusTests(AppFactory app)
     {
         var client = await ClientAsync();
         var cno = NewBox();
+        SeedIn(cno, new DateTime(2030, 1, 1), outPassId: 3);  // an earlier visit, gone out
         SeedIn(cno, DateTime.Now.AddHours(-2));
 
         var found = await Read(await AppFactory.PostFormAsync(client, StatusUrl, new() { ["ContainerNo"] = cno }));
         Assert.Contains("<td>GI</td>", found);
+        Assert.DoesNotContain("01/01/2030", found);
         var added = await Read(await AppFactory.PostFormAsync(client, StatusUrl + "?handler=AddStatus",
             new() { ["ContainerNo"] = cno, ["NewBoxStatus"] = "UR", ["NewStatusDate"] = "2031-02-01T09:30" }, StatusUrl));
 
@@ -46,7 +48,9 @@ public class StatusTests(AppFactory app)
     {
         var client = await ClientAsync();
         var (inStock, gatedOut) = (NewBox(), NewBox());
-        SeedIn(inStock, new DateTime(2031, 4, 1));
+        var (oldPass, oldTran) = SeedIn(inStock, new DateTime(2030, 1, 1), outPassId: 6);  // an earlier visit, gone out
+        AddStatus(oldPass, oldTran, inStock, "AV", new DateTime(2030, 1, 5));
+        var (_, tran) = SeedIn(inStock, new DateTime(2031, 4, 1));
         SeedIn(gatedOut, new DateTime(2031, 4, 1), outPassId: 7);
         using var book = new XLWorkbook();
         var sheet = book.AddWorksheet("Status");
@@ -68,7 +72,7 @@ public class StatusTests(AppFactory app)
         Assert.Equal(new[] { "Result", "Inserted", "Updated", "Rejected - Not in Stock", "Rejected - Not in Stock", "Invalid Date" },
             Enumerable.Range(1, 6).Select(r => result.Cell(r, "F").GetString()));
         Assert.Equal(new[] { ("AV", new DateTime(2031, 4, 2, 10, 0, 0)), ("GI", new DateTime(2031, 4, 3, 11, 0, 0)) },
-            Db(db => db.ContStatuses.Where(s => s.ContainerNo == inStock).OrderBy(s => s.BoxStatus).Select(s => new { s.BoxStatus, s.StatusDate })
+            Db(db => db.ContStatuses.Where(s => s.InTranId == tran).OrderBy(s => s.BoxStatus).Select(s => new { s.BoxStatus, s.StatusDate })
                 .AsEnumerable().Select(s => (s.BoxStatus, s.StatusDate)).ToArray()));
     }
 
@@ -148,11 +152,7 @@ public class StatusTests(AppFactory app)
         SeedIn(damaged, new DateTime(2031, 3, 10, 23, 45, 0), mailSent: "Yes");
         SeedIn(unsent, new DateTime(2031, 3, 10, 9, 0, 0));
         var (pass, tran) = SeedIn(available, new DateTime(2031, 3, 1));
-        Db(db =>
-        {
-            db.ContStatuses.Add(new ContStatus { InPassId = pass, InTranId = tran, ContainerNo = available, BoxStatus = "AV", StatusDate = new DateTime(2031, 3, 10, 12, 0, 0) });
-            return db.SaveChanges();
-        });
+        AddStatus(pass, tran, available, "AV", new DateTime(2031, 3, 10, 12, 0, 0));
         var range = Range(new DateTime(2031, 3, 10));
 
         var damage = Preview(await Read(await AppFactory.PostFormAsync(client, EdiUrl + "?handler=DamageEdi", range(), EdiUrl)));
@@ -215,6 +215,12 @@ public class StatusTests(AppFactory app)
             return (inPassId, box.InTranId);
         });
     }
+
+    int AddStatus(int inPassId, int inTranId, string cno, string status, DateTime at) => Db(db =>
+    {
+        db.ContStatuses.Add(new ContStatus { InPassId = inPassId, InTranId = inTranId, ContainerNo = cno, BoxStatus = status, StatusDate = at });
+        return db.SaveChanges();
+    });
 
     // A gate-out pass with one box (its place and destination share an id, as Outwards' keys require).
     int SeedOut(string cno, DateTime at, int moveId, string seal)

@@ -226,7 +226,7 @@ private string StoredContainerNo
 
         // 2. Check duplicates
         var existingStatus = await _context.ContStatuses
-            .FirstOrDefaultAsync(s => s.ContainerNo == containerNo && s.BoxStatus == status);
+            .FirstOrDefaultAsync(s => s.InTranId == inwardRecord.InTranId && s.BoxStatus == status);
 
         if (existingStatus != null)
         {
@@ -409,6 +409,7 @@ public async Task<IActionResult> OnPostDeleteStatusAsync(int contStatusId)
             // ---------- 2. ContainerNo flow ----------
             var foundInPassId = await _context.InTrans
                 .Where(t => t.ContainerNo == ContainerNo)
+                .OrderByDescending(t => t.InTranId)
                 .Select(t => (int?)t.InPassId)
                 .FirstOrDefaultAsync();
 
