@@ -70,7 +70,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
                 .FirstOrDefault(b => b.BookingId == id);
 
             if (Booking == null)
-                return RedirectToPage("/Transactions/Bookings/BookingsIndex");
+                return RedirectToPage("/Transactions/Bookings/Index");
 
             // The search parameter is copied onto the bound property so LoadFilteredContainers
             // sees the value from the query string.
@@ -118,7 +118,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
             var booking = _context.Bookings.FirstOrDefault(b => b.BookingId == Booking.BookingId);
 
             if (booking == null)
-                return RedirectToPage("/Transactions/Bookings/BookingsIndex");
+                return RedirectToPage("/Transactions/Bookings/Index");
 
             // 1. Get current assigned 20FT and 40FT counts
             var assignedCounts = _context.V_Inwards
