@@ -190,9 +190,9 @@ public class BookingsTests(AppFactory app)
         db.Customers.Add(customer);
         await db.SaveChangesAsync();
         var liner = new Liner { LineName = "Line " + tag, AuthorId = "A", CustId = customer.CustId };
-        var s20 = new SizeAndType { InLength = "20", InHeight = "8.6", IsoName = "22G1", SizeType = "20GP", SizeTypeDesc = "20" };
-        var s40 = new SizeAndType { InLength = "40", InHeight = "9.6", IsoName = "45G1", SizeType = "40HC", SizeTypeDesc = "40" };
-        db.AddRange(liner, s20, s40);
+        var s20 = await db.SizeAndTypes.FirstOrDefaultAsync(t => t.IsoName == "22G1") ?? new SizeAndType { InLength = "20", InHeight = "8.6", IsoName = "22G1", SizeType = "20GP", SizeTypeDesc = "20" };
+        var s40 = await db.SizeAndTypes.FirstOrDefaultAsync(t => t.IsoName == "45G1") ?? new SizeAndType { InLength = "40", InHeight = "9.6", IsoName = "45G1", SizeType = "40HC", SizeTypeDesc = "40" };
+        db.AttachRange(liner, s20, s40);   // the size types are added only when none exists yet
         await db.SaveChangesAsync();
         int inPassId = (await db.Inwards.MaxAsync(i => (int?)i.InPassId) ?? 0) + 1;
         db.Inwards.Add(new Inward { InPassId = inPassId, InPassDate = DateTime.Now, MoveId = 1, CustId = customer.CustId, LineId = liner.LineId, VehicleNo = "TN01A1" });
