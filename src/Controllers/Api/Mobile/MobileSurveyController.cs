@@ -269,7 +269,7 @@ public class MobileSurveyController : ControllerBase
 
     /// <summary>Return all survey items saved against the container</summary>
     [HttpGet]
-    public async Task<IActionResult> List([FromQuery] string containerNo)
+    public async Task<IActionResult> List([FromQuery] string? containerNo)
     {
         if (string.IsNullOrWhiteSpace(containerNo))
         {
@@ -499,7 +499,7 @@ public class MobileSurveyController : ControllerBase
 
     /// <summary>Upload image for a survey item</summary>
     [HttpPost("{surveyItemId:int}/image")]
-    public async Task<IActionResult> UploadImage(int surveyItemId, IFormFile ImageFile)
+    public async Task<IActionResult> UploadImage(int surveyItemId, IFormFile? ImageFile)
     {
         if (ImageFile == null || ImageFile.Length == 0)
         {
@@ -594,7 +594,7 @@ public class MobileSurveyController : ControllerBase
     // ═══════════════════════════════
 
     public record CreateSurveyRequest(
-        string ContainerNo,
+        string? ContainerNo,
         int? SizeTypeId,
         string? Remarks
     );
