@@ -25,9 +25,19 @@ public class BookingsTests(AppFactory app)
         Assert.DoesNotContain(s.Boxes[8].No, page);
         Assert.Contains($"/Transactions/Bookings/Create/{id}?AvailablePage=2&amp;AllottedPage=1", page);
         Assert.Contains(s.Boxes[8].No, await client.GetStringAsync($"/Transactions/Bookings/Create/{id}?AvailablePage=2&AllottedPage=1"));
-        using var scope = app.Services.CreateScope();
-        var view = await scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>().V_Bookings.FirstAsync(b => b.BookingNo == "BK-" + s.Tag);
-        Assert.Equal((s.LineId, 2, 0, 0), (view.LineId, view.Tot20, view.OutTot20, view.OutTot40));
+    }
+
+    [Fact]
+    public async Task Gate_out_reads_the_booking_and_its_allotment_through_V_Bookings()
+    {
+        var s = await SeedAsync(1, 0);
+        var client = await ClientAsync();
+        var id = await CreateBookingAsync(client, s, "BK-" + s.Tag, 2, 1);
+        await AllotAsync(client, "Create", id, s.Boxes[0].Id, "G1");
+
+        var check = System.Text.Json.JsonDocument.Parse(await client.GetStringAsync($"/Transactions/BoxOut/Create?handler=ValidateBookingNo&bookingNo=bk-{s.Tag}")).RootElement;
+
+        Assert.Equal("{\"isValid\":true,\"lineId\":" + s.LineId + ",\"custId\":" + s.CustId + ",\"remaining20\":2,\"remaining40\":1,\"isCompleted\":false,\"hasBookingAllotments\":true,\"message\":\"\"}", check.GetRawText());
     }
 
     [Fact]
