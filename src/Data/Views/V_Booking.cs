@@ -13,7 +13,7 @@ namespace ZenbeRio.Data.Views
         [MaxLength(11)]
         public string? ContainerNo { get; set; }
 
-        public int CustId { get; set; }
+        public int? CustId { get; set; }
 
         [MaxLength(50)]
         public string? CustName { get; set; }
