@@ -8,7 +8,9 @@ using ZenbeRio.Data;
 using ZenbeRio.DataAccess;
 using ZenbeRio.Generic;
 using ZenbeRio.Pages.Functions;
+using ZenbeRio.Pages.Services;
 using ZenbeRio.Services;
+using ZenbeRio.Services.Exports;
 using ZenbeRio.Services.QuickCreate;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -33,6 +35,7 @@ builder.Services.AddScoped<IQuickCreateService, ShipperService>();
 builder.Services.AddScoped<IQuickCreateService, TransporterService>();
 builder.Services.AddScoped<IQuickCreateService, VesselService>();
 builder.Services.AddScoped<MobileAuthFilter>();
+builder.Services.AddScoped<EstimateExportService>();
 
 var app = builder.Build();
 
@@ -43,6 +46,7 @@ using (var scope = app.Services.CreateScope())
     var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
     db.Database.Migrate();
     TemplateSeeder.Seed(db);
+    await new RepairMasters(db).LoadDefaultsAsync();
 }
 
 if (!app.Environment.IsDevelopment())

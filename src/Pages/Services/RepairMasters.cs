@@ -159,10 +159,6 @@ namespace ZenbeRio.Pages.Services
 
         }
 
-        /// <summary>
-        /// The seed list has "GR" twice, as "Grinding" and as "Grind". If RepairId is the key, both
-        /// the add and the save can fail on the duplicate, and the table stays empty.
-        /// </summary>
         public async Task LoadRepairCodesAsync()
         {
 
@@ -181,7 +177,6 @@ namespace ZenbeRio.Pages.Services
                     new Repair { RepairId = "GR", RepairName = "Grinding" },
                     new Repair { RepairId = "SE", RepairName = "Seal" },
                     new Repair { RepairId = "WE", RepairName = "Weld" },
-                    new Repair { RepairId = "GR", RepairName = "Grind" },
                     new Repair { RepairId = "CA", RepairName = "Calibrate" },
                     new Repair { RepairId = "CO", RepairName = "Correct" },
                     new Repair { RepairId = "SP", RepairName = "Scrap & Replace" },
@@ -246,8 +241,7 @@ namespace ZenbeRio.Pages.Services
 
         }
         /// <summary>
-        /// Same delete-then-reseed order, applied to repair codes. It also hits the same duplicate
-        /// "GR" seed row.
+        /// Same delete-then-reseed order, applied to repair codes.
         /// </summary>
         public async Task ReloadRepairCodesAsync()
         {

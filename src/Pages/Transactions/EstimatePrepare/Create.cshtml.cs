@@ -289,6 +289,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             {
                 ContainerNo = ContainerNo ?? "",
                 InPassId = InPassId,
+                LinerId = Estimate.LinerId,
                 EstimateDate = DateTime.Today,
                 EstimateNo = "AUTO"
             };
@@ -452,6 +453,8 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 }
 
                 Estimate.EstimateNo = "EST" + nextNo.ToString("D4");
+                Estimate.Status ??= "Draft";
+                Estimate.CreatedOn = DateTime.Now;
 
                 _context.Estimates.Add(Estimate);
                 await _context.SaveChangesAsync();

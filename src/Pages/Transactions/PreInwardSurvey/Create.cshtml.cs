@@ -68,7 +68,7 @@ namespace ZenbeRio.Pages.Transactions.PreInwardSurvey
             await _context.SaveChangesAsync();
             // SurveyId is filled in by SaveChangesAsync, so the redirect has to come after the
             // save.
-            return RedirectToPage("/Transactions/SurveyUpdate/SurveyEntry", new { id = Header.SurveyId });
+            return RedirectToPage("/Transactions/SurveyUpdate/SurveyEntry", new { SurveyId = Header.SurveyId });
         }
 
         private async Task LoadAsync()

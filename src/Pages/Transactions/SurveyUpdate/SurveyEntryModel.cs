@@ -156,7 +156,7 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
                     s.SurveyItemId,
                     s.SerialNo,
                     _context.Components.Where(c => c.CompId == s.CompId).Select(c => c.CompName).FirstOrDefault()!,
-                    _context.Locations.Where(c => c.LocationId == s.LocationId).Select(c => c.LocationName).FirstOrDefault()!,
+                    _context.Locations.Where(c => c.LocationId == s.LocationId).Select(c => c.LocationName).FirstOrDefault() ?? s.LocationId,
                     _context.Damages.Where(c => c.DamageId == s.DamageId).Select(c => c.DamageName).FirstOrDefault()!,
                     _context.Repairs.Where(c => c.RepairId == s.RepairId).Select(c => c.RepairName).FirstOrDefault()!,
                     s.Responsibility!,
