@@ -9,6 +9,7 @@ using ZenbeRio.DataAccess;
 using ZenbeRio.Generic;
 using ZenbeRio.Pages.Functions;
 using ZenbeRio.Pages.Services;
+using ZenbeRio.Printing;
 using ZenbeRio.Services;
 using ZenbeRio.Services.Exports;
 using ZenbeRio.Services.QuickCreate;
@@ -35,6 +36,7 @@ builder.Services.AddScoped<IQuickCreateService, ShipperService>();
 builder.Services.AddScoped<IQuickCreateService, TransporterService>();
 builder.Services.AddScoped<IQuickCreateService, VesselService>();
 builder.Services.AddScoped<MobileAuthFilter>();
+builder.Services.AddScoped<GatePassPdfGenerator>();
 builder.Services.AddScoped<EstimateExportService>();
 
 var app = builder.Build();
