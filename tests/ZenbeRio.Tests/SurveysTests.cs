@@ -73,8 +73,8 @@ public class SurveysTests(AppFactory app)
         var entry = await c.GetStringAsync(location);
         Assert.Contains(box, entry);
         Assert.Contains("Draft", entry);
-        Assert.Contains(box, await c.GetStringAsync($"/Transactions/PreInwardSurvey/Index?SearchTerm={box}&Status=Draft"));
-        Assert.DoesNotContain(box, await c.GetStringAsync($"/Transactions/PreInwardSurvey/Index?SearchTerm={box}&Status=Completed"));
+        Assert.Contains($"<td>{box}</td>", await c.GetStringAsync($"/Transactions/PreInwardSurvey/Index?SearchTerm={box}&Status=Draft"));
+        Assert.DoesNotContain($"<td>{box}</td>", await c.GetStringAsync($"/Transactions/PreInwardSurvey/Index?SearchTerm={box}&Status=Completed"));
     }
 
     [Fact]
@@ -139,7 +139,7 @@ public class SurveysTests(AppFactory app)
         Assert.Equal("Draft", await status());
 
         await AddLineAsync(c, "?SurveyId=" + surveyId, keys);
-        Assert.Equal("/Transactions/PreInwardSurvey/Index", (await complete()).Headers.Location?.OriginalString);
+        Assert.Equal("/Transactions/PreInwardSurvey", (await complete()).Headers.Location?.OriginalString);
         Assert.Equal("Completed", await status());
         Assert.Equal(HttpStatusCode.BadRequest, (await AddLineAsync(c, "?SurveyId=" + surveyId, keys)).StatusCode);
         Assert.Contains("An active pre-inward survey already exists", (await NewSurveyAsync(c, box)).Item2);
@@ -177,7 +177,7 @@ public class SurveysTests(AppFactory app)
         var fields = Fields(form);
         fields["EstimateItems[0].ManHoursUsed"] = "2"; fields["EstimateItems[0].MaterialCost"] = "50"; fields["EstimateItems[0].GstPercent"] = "18";
         fields["EstimateItems[1].ManHoursUsed"] = "1"; fields["EstimateItems[1].MaterialCost"] = "0"; fields["EstimateItems[1].GstPercent"] = "0";
-        Assert.Equal("/Transactions/EstimatePrepare/Index", (await AppFactory.PostFormAsync(c, createUrl, fields)).Headers.Location?.OriginalString);
+        Assert.Equal("/Transactions/EstimatePrepare", (await AppFactory.PostFormAsync(c, createUrl, fields)).Headers.Location?.OriginalString);
 
         // Line 1: 100 × 2 h × qty 2 = 400 labour + 50 material = 450, GST 18% = 81; line 2: 100 × 1 × 1 = 100.
         var est = await DbAsync(db => db.Estimates.Include(e => e.EstimateItems).SingleAsync(e => e.ContainerNo == box));
