@@ -454,7 +454,6 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
                 Estimate.EstimateNo = "EST" + nextNo.ToString("D4");
                 Estimate.Status ??= "Draft";
-                Estimate.CreatedOn = DateTime.Now;
 
                 _context.Estimates.Add(Estimate);
                 await _context.SaveChangesAsync();
