@@ -27,7 +27,7 @@ namespace ZenbeRio.Services.Exports
             using var wb = new XLWorkbook();
             var ws = wb.Worksheets.Add("Estimate");
             ws.Cell(1, 1).Value = "REPAIR ESTIMATE";
-            ws.Range(1, 1, 1, 16).Merge().Style.Font.SetBold().Font.SetFontSize(14).Alignment.SetHorizontal(XLAlignmentHorizontalValues.Center);
+            ws.Range(1, 1, 1, 17).Merge().Style.Font.SetBold().Font.SetFontSize(14).Alignment.SetHorizontal(XLAlignmentHorizontalValues.Center);
             ws.Cell(2, 1).Value = "Estimate No"; ws.Cell(2, 2).Value = est.EstimateNo;
             ws.Cell(2, 4).Value = "Date"; ws.Cell(2, 5).Value = est.EstimateDate.ToString("dd/MM/yyyy");
             ws.Cell(3, 1).Value = "Container No"; ws.Cell(3, 2).Value = est.ContainerNo;
