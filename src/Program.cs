@@ -9,8 +9,10 @@ using ZenbeRio.Data;
 using ZenbeRio.DataAccess;
 using ZenbeRio.Generic;
 using ZenbeRio.Pages.Functions;
+using ZenbeRio.Pages.Services;
 using ZenbeRio.Printing;
 using ZenbeRio.Services;
+using ZenbeRio.Services.Exports;
 using ZenbeRio.Services.QuickCreate;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -36,6 +38,7 @@ builder.Services.AddScoped<IQuickCreateService, TransporterService>();
 builder.Services.AddScoped<IQuickCreateService, VesselService>();
 builder.Services.AddScoped<MobileAuthFilter>();
 builder.Services.AddScoped<GatePassPdfGenerator>();
+builder.Services.AddScoped<EstimateExportService>();
 
 var app = builder.Build();
 
@@ -46,6 +49,7 @@ using (var scope = app.Services.CreateScope())
     var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
     db.Database.Migrate();
     TemplateSeeder.Seed(db);
+    await new RepairMasters(db).LoadDefaultsAsync();
 }
 
 if (!app.Environment.IsDevelopment())
