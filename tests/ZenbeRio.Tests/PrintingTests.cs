@@ -53,6 +53,7 @@ public class PrintingTests(AppFactory app)
 
         Assert.Contains("Bottom Rail Assembly", text);
         Assert.Contains("Dent on rail", text);
+        Assert.DoesNotContain("Cut on door", text);
         Assert.Contains("Survey Images (1)", text);
         Assert.DoesNotContain("IMAGE NOT FOUND", text);
     }
@@ -122,7 +123,8 @@ public class PrintingTests(AppFactory app)
         db.OutTrans.Add(new OutTran { OutPassId = outPassId, InPassId = inPassId, ContainerNo = out1, SizeTypeId = s40.SizetypeId, SealNo = "SEAL01", Serial = 1 });
         var item = new SurveyItem { ContainerNo = in1, InPassId = inPassId, CompId = "BRL", DamageId = "BT", RepairId = "AB", LocationId = "LB1N",
                                     UnitId = 1, Length = 2, Width = 1, Qty = 1, SerialNo = 1, CreatedOn = DateTime.Now, Remarks = "Dent on rail" };
-        db.SurveyItems.Add(item);
+        db.SurveyItems.AddRange(item, new SurveyItem { ContainerNo = in2, InPassId = inPassId, CompId = "BRL", DamageId = "BT", RepairId = "AB",
+                                    LocationId = "DB1N", UnitId = 1, Length = 1, Width = 1, Qty = 1, SerialNo = 1, CreatedOn = DateTime.Now, Remarks = "Cut on door" });
         await db.SaveChangesAsync();
 
         // A 1×1 PNG where the survey report looks for /files/... images.

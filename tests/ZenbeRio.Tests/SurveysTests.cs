@@ -210,6 +210,46 @@ public class SurveysTests(AppFactory app)
     }
 
     [Fact]
+    public async Task Two_boxes_on_one_gate_in_pass_each_list_number_estimate_and_status_only_their_own_rows()
+    {
+        var c = await app.SignInAsync();
+        await InstallDbObjectsAsync(c);
+        var (a, b) = (NewBox(), NewBox());
+        var inPassId = await GateInAsync(a);
+        await DbAsync(async db =>
+        {
+            db.InTrans.Add(new InTran { InPassId = inPassId, ContainerNo = b });
+            db.Estimates.Add(new Estimate { ContainerNo = a, InPassId = inPassId, EstimateNo = "E" + a[4..], EstimateDate = DateTime.Now, Status = "Draft",
+                EstimateItems = { new EstimateItem { LocationId = "LB09", ComponentId = "PAA", DamageId = "DT", RepairId = "GW", UnitId = 1, Qty = 1 } } });
+            await db.SaveChangesAsync();
+            foreach (var (box, status) in new[] { (a, "AV"), (b, "DM") })
+                db.ContStatuses.Add(new ContStatus { InPassId = inPassId, InTranId = db.InTrans.Single(t => t.ContainerNo == box).InTranId, ContainerNo = box, BoxStatus = status, StatusDate = DateTime.Now });
+            return await db.SaveChangesAsync();
+        });
+        Dictionary<string, string> Keys(string box) => new() { ["ContainerNo"] = box, ["InPassId"] = inPassId.ToString() };
+        await AddLineAsync(c, "?ContainerNo=" + a, Keys(a));
+        await AddLineAsync(c, "?ContainerNo=" + b, Keys(b), panel: "04");
+        await AddLineAsync(c, "?ContainerNo=" + b, Keys(b), panel: "05");
+
+        var entryA = await c.GetStringAsync(Entry + "?ContainerNo=" + a);
+        Assert.Contains("LB03", entryA);
+        Assert.DoesNotContain("LB04", entryA);
+        Assert.Equal(new[] { 1, 2 }, await DbAsync(db => db.SurveyItems.Where(s => s.ContainerNo == b).OrderBy(s => s.SerialNo).Select(s => s.SerialNo).ToArrayAsync()));
+
+        // Searching A opens A's estimate; searching B opens a new one seeded from B's lines alone.
+        var search = (string box) => c.GetAsync("/Transactions/EstimatePrepare/Index?ContainerNo=" + box);
+        Assert.Contains("estimateId=", (await search(a)).Headers.Location!.OriginalString);
+        var estimateB = await c.GetStringAsync((await search(b)).Headers.Location!.OriginalString);
+        Assert.Contains("LB05", estimateB);
+        Assert.DoesNotContain("LB03", estimateB);
+        Assert.DoesNotContain("LB09", estimateB);
+
+        var statusA = await (await AppFactory.PostFormAsync(c, "/Transactions/StatusUpdate/StatusEntry", new() { ["ContainerNo"] = a })).Content.ReadAsStringAsync();
+        Assert.Contains("<td>AV</td>", statusA);
+        Assert.DoesNotContain("<td>DM</td>", statusA);
+    }
+
+    [Fact]
     public async Task ContainerHistory_lists_a_containers_gate_ins_with_their_survey_lines()
     {
         var c = await app.SignInAsync();

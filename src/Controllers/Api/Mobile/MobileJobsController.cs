@@ -65,12 +65,12 @@ namespace ZenbeRio.Controllers.Api.Mobile
 
                     // Will help mobile check inspection readiness
                     SizeType = _context.V_Inwards
-                        .Where(v => v.InPassId == e.InPassId)
+                        .Where(v => v.InPassId == e.InPassId && v.ContainerNo == e.ContainerNo)
                         .Select(v => v.SizeType)
                         .FirstOrDefault(),
 
                     StatusOn = _context.V_Inwards
-                        .Where(v => v.InPassId == e.InPassId)
+                        .Where(v => v.InPassId == e.InPassId && v.ContainerNo == e.ContainerNo)
                         .Select(v => v.StatusOn)
                         .FirstOrDefault()
                 })

@@ -115,7 +115,7 @@ namespace ZenbeRio.Controllers.Api.Mobile
             // unit row yields a null name instead of dropping the survey line. Soft-deleted images
             // are excluded.
             var surveys = await _context.SurveyItems
-                .Where(s => s.InPassId == container.InPassId)
+                .Where(s => s.InPassId == container.InPassId && s.ContainerNo == cn)
                 .OrderBy(s => s.SerialNo)
                 .Select(s => new
                 {
@@ -144,9 +144,9 @@ namespace ZenbeRio.Controllers.Api.Mobile
                 })
                 .ToListAsync();
 
-            // Estimate for this InPass, if the cost step was done.
+            // Estimate for this container on this InPass, if the cost step was done.
             var estimate = await _context.Estimates.AsNoTracking()
-                .Where(e => (int?)e.InPassId == container.InPassId)
+                .Where(e => (int?)e.InPassId == container.InPassId && e.ContainerNo == cn)
                 .Select(e => new
                 {
                     e.EstimateId,

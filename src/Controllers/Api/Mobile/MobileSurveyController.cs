@@ -306,7 +306,7 @@ public class MobileSurveyController : ControllerBase
         // code-list row gives a null name rather than dropping the item. Images marked as deleted
         // are left out.
         var db = _context.SurveyItems
-            .Where(s => s.InPassId == inPassId)
+            .Where(s => s.InPassId == inPassId && s.ContainerNo == cn)
             .OrderBy(s => s.SerialNo)
             .Select(s => new
             {
@@ -455,12 +455,12 @@ public class MobileSurveyController : ControllerBase
         }
 
         // Serials are numbered within the survey header when SurveyId is given, and within the
-        // InPassId otherwise. An empty set gives null, which becomes 0, so the first row gets
-        // serial 1. Two requests that run at once can read the same maximum.
+        // container on its InPassId otherwise. An empty set gives null, which becomes 0, so the
+        // first row gets serial 1. Two requests that run at once can read the same maximum.
         var maxSerial = await _context.SurveyItems
             .Where(x => request.SurveyId != null
                 ? x.SurveyId == request.SurveyId
-                : x.InPassId == inPassId)
+                : x.InPassId == inPassId && x.ContainerNo == cn)
             .MaxAsync(x => (int?)x.SerialNo) ?? 0;
 
         var nextSerial = maxSerial + 1;

@@ -221,7 +221,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                         .ThenInclude(ei => ei.Damage)
                  .Include(e => e.EstimateItems)
                         .ThenInclude(ei => ei.Repair)
-                .FirstOrDefaultAsync(e => e.InPassId == InPassId);
+                .FirstOrDefaultAsync(e => e.InPassId == InPassId && e.ContainerNo == ContainerNo);
 
             if (est2 != null)
             {
@@ -235,7 +235,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
                 // Load survey items if no estimate items
                 var surveyItems = await _context.SurveyItems
-                    .Where(s => s.InPassId == InPassId)
+                    .Where(s => s.InPassId == InPassId && s.ContainerNo == ContainerNo)
                     .OrderBy(s => s.SerialNo)
                     .ToListAsync();
 
@@ -299,7 +299,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 .Include(s => s.Component)
                 .Include(s => s.Damage)
                 .Include(s => s.Repair)
-                .Where(s => s.InPassId == InPassId)
+                .Where(s => s.InPassId == InPassId && s.ContainerNo == ContainerNo)
                 .OrderBy(s => s.SerialNo)
                 .ToListAsync();
 

@@ -72,11 +72,10 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 {
                     InPassId = surveyInPassId;
 
-                    // Only the first estimate for this InPassId is opened; the lookup assumes at
-                    // most one estimate per gate-in pass.
+                    // The estimate of this container on this gate-in pass is opened.
                     var existingEstimate =
                         await _context.Estimates
-                            .FirstOrDefaultAsync(x => x.InPassId == InPassId);
+                            .FirstOrDefaultAsync(x => x.InPassId == InPassId && x.ContainerNo == cn);
 
                     // ✅ If Estimate exists → open with EstimateId
                     if (existingEstimate != null)
@@ -109,7 +108,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
                     var existingEstimate =
                         await _context.Estimates
-                            .FirstOrDefaultAsync(x => x.InPassId == InPassId);
+                            .FirstOrDefaultAsync(x => x.InPassId == InPassId && x.ContainerNo == cn);
 
                     if (existingEstimate != null)
                     {

@@ -427,7 +427,7 @@ public async Task<IActionResult> OnPostDeleteStatusAsync(int contStatusId)
             IsValidEntry = true;
 
             var history = await _context.ContStatuses
-                .Where(s => s.InPassId == inPassIdToLoad.Value)
+                .Where(s => s.InPassId == inPassIdToLoad.Value && s.ContainerNo == ContainerNo)
                 .OrderByDescending(s => s.StatusDate)
                 .ToListAsync();
 

@@ -38,11 +38,11 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
                     .ThenInclude(i => i.Movement)
                 .Include(t => t.Inward)
                     .ThenInclude(i => i.Places)
-                .FirstOrDefaultAsync(t => t.ContainerNo == ContainerNo);
+                .Where(t => t.ContainerNo == ContainerNo)
+                .OrderByDescending(t => t.InTranId)
+                .FirstOrDefaultAsync();
 
-            // Only the first InTrans row matching the container number is used. If there is more
-            // than one match, which row is taken depends on database order because the query has
-            // no OrderBy.
+            // The newest InTrans row of the container number is its current visit.
             if (transaction == null)
                 return Content("Container not found");
 
@@ -72,7 +72,7 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
 
             // ---------------- LOAD SURVEY ITEMS ---------------- //
             var items = await _context.SurveyItems
-                .Where(s => s.InPassId == inPassId)
+                .Where(s => s.InPassId == inPassId && s.ContainerNo == ContainerNo)
                 .OrderBy(s => s.SerialNo)
                 .Select(s => new SurveyPrintItem
                 {

@@ -147,10 +147,10 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
 
         private async Task LoadSurveyItems()
         {
-            // With a SurveyId the lines belong to the pre-arrival survey, otherwise to the stock
-            // in-pass. This filter must stay the same as the one used for serial numbering.
+            // With a SurveyId the lines belong to the pre-arrival survey, otherwise to the container on
+            // its stock in-pass. This filter must stay the same as the one used for serial numbering.
             SurveyList = await _context.SurveyItems
-                .Where(s => SurveyId.HasValue ? s.SurveyId == SurveyId : s.InPassId == InPassId)
+                .Where(s => SurveyId.HasValue ? s.SurveyId == SurveyId : s.InPassId == InPassId && s.ContainerNo == ContainerNo)
                 .OrderBy(s => s.SerialNo)
                 .Select(s => new SurveyItemDto(
                     s.SurveyItemId,
@@ -202,9 +202,9 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
             }
 
             // Serial numbers are scoped to the draft survey when SurveyId is set, otherwise to the
-            // in-pass. An empty list gives 0, so the first line becomes serial 1.
+            // container on its in-pass. An empty list gives 0, so the first line becomes serial 1.
             var maxSerial = await _context.SurveyItems
-                .Where(x => SurveyId.HasValue ? x.SurveyId == SurveyId : x.InPassId == InPassId)
+                .Where(x => SurveyId.HasValue ? x.SurveyId == SurveyId : x.InPassId == InPassId && x.ContainerNo == ContainerNo)
                 .MaxAsync(x => (int?)x.SerialNo) ?? 0;
 
             var item = new SurveyItem
