@@ -115,7 +115,9 @@ public class BookingsTests(AppFactory app)
 
         var saved = await PostBookingAsync(client, page, s, "BKE-" + s.Tag, 2, 0, id);
         Assert.Equal(page, saved.Headers.Location?.OriginalString);
-        Assert.Contains("Booking updated successfully.", await client.GetStringAsync(page));
+        var updated = await client.GetStringAsync(page);
+        Assert.Contains("Booking updated successfully.", updated);
+        Assert.DoesNotContain("The SearchContainer field is required.", updated);
 
         Assert.Equal(HttpStatusCode.OK, (await AllotAsync(client, "Edit", id, s.Boxes[0].Id, "E1")).StatusCode);
         Assert.Equal(HttpStatusCode.OK, (await AllotAsync(client, "Edit", id, s.Boxes[1].Id, "E" + s.Tag)).StatusCode);

@@ -203,6 +203,11 @@ public class ReportsTests(AppFactory app)
         var one = (await WorkbookAsync(await client.GetAsync(report + "&handler=ExportExcel"))).Worksheet("Report");
         Assert.Equal(new[] { "SL", "Container No.", "Size" }, new[] { one.Cell(4, 1).GetString(), one.Cell(4, 2).GetString(), one.Cell(4, 3).GetString() });
         Assert.Equal("20", one.Cell(5, 3).GetString());
+        // The Export Excel link of page 2, and of a search, exports the rows that page shows.
+        async Task<IXLWorksheet> ExportLinkOf(string html) => (await WorkbookAsync(await client.GetAsync(WebUtility.HtmlDecode(
+            System.Text.RegularExpressions.Regex.Match(html, "href=\"([^\"]*handler=ExportExcel[^\"]*)\"").Groups[1].Value)))).Worksheet("Report");
+        Assert.Equal("ACTV0000021", (await ExportLinkOf(page2)).Cell(5, 2).GetString());
+        Assert.Equal("ACTV0000017", (await ExportLinkOf(await client.GetStringAsync(report + "&Search=0000017"))).Cell(5, 2).GetString());
         var all = await WorkbookAsync(await client.GetAsync(report + "&handler=ExportAll"));
         Assert.Equal(new[] { "Inward", "Outward", "Stock", "AVList" }, all.Worksheets.Select(w => w.Name).ToArray());
         Assert.Equal(22, all.Worksheet("Inward").RowsUsed().Count() - 4);

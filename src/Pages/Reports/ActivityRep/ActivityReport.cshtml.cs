@@ -523,6 +523,8 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
         /// </summary>
         public async Task<IActionResult> OnGetExportExcel()
         {
+            PageNumber = int.TryParse(Request.Query["PageNumber"], out var pn) ? pn : 1;
+            Search = Request.Query["Search"].ToString();
             await LoadTemplate();
             await LoadReport();
 

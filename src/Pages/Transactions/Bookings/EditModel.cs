@@ -64,7 +64,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
         /// <summary>
         /// An unknown id sends the user back to the bookings list instead of showing an empty form.
         /// </summary>
-        public IActionResult OnGet(int id, string SearchContainer)
+        public IActionResult OnGet(int id, string? SearchContainer)
         {
             Booking = _context.Bookings
                 .FirstOrDefault(b => b.BookingId == id);
