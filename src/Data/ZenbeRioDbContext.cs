@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
 using ZenbeRio.Data.Tables;
 using ZenbeRio.Pages.ViewModels;
@@ -70,11 +71,18 @@ namespace ZenbeRio.Data
         public DbSet<LinerStockSummaryDetail> LineStockSummaryDetails { get; set; } = null!;
         public DbSet<SizeStocks> Stocks { get; set; } = null!;
 
-        public static string HashPassword(string password)
+        // A salted PBKDF2 hash (ASP.NET Core Identity's format), a new salt each time.
+        public static string HashPassword(string password) => new PasswordHasher<User>().HashPassword(null!, password);
+
+        // Reads the salted hashes HashPassword makes and the plain SHA-256 ones stored before them
+        // (the migration's Admin row among them).
+        public static bool VerifyPassword(string? stored, string password)
         {
+            if (string.IsNullOrEmpty(stored)) return false;
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(password);
             byte[] hash = System.Security.Cryptography.SHA256.HashData(bytes);
-            return Convert.ToBase64String(hash);
+            return stored == Convert.ToBase64String(hash)
+                || new PasswordHasher<User>().VerifyHashedPassword(null!, stored, password) != PasswordVerificationResult.Failed;
         }
 
 
@@ -326,7 +334,7 @@ namespace ZenbeRio.Data
             {
                 UserId = 1,             
                 UserName = "Admin",
-                Password = HashPassword("admin"),
+                Password = "jGl25bVBBBW96Qi9Te4V37Fnqchz/Eu4qB9vKrRIqRg=", // SHA-256 of "admin", as the first migration stores it
                 UserRole = "Admin",
                 EmailId = "admin@depot.example"
             });

@@ -132,6 +132,8 @@ public class MastersTests(AppFactory app)
 
         var user = Db(db => db.Users.AsNoTracking().Single(u => u.UserId == id));
         Assert.Equal(("Supervisor", "new@x.example", true, "sign.png"), (user.UserRole, user.EmailId, user.MobileAppAccess, user.FileName));
+        // Stored salted: not the plain SHA-256 of the password.
+        Assert.NotEqual(Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData("s3cret"u8)), user.Password);
         await app.SignInAsync(name, "s3cret");
         var mobile = await app.NewClient().PostAsJsonAsync("/api/mobile/auth/login", new { Username = name, Password = "s3cret" });
         Assert.Equal(HttpStatusCode.OK, mobile.StatusCode);

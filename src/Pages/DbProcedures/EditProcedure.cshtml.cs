@@ -59,20 +59,23 @@ namespace ZenbeRio.Pages.DbProcedures
                 await using var con = new SqlConnection(DbConfig.ConnString);
                 await con.OpenAsync();
 
-                // Drop existing object first
+                // Drop existing object first, in one transaction with the new script, so a script
+                // that fails leaves the old object in place.
+                await using var tx = con.BeginTransaction();
                 var dropObj = ProcedureOrViewName.Replace("[", "").Replace("]", "").Trim();
                 var dropType = ObjectType == "VIEW" ? "V" : "P"; // V = view, P = procedure
                 var dropScript = $@"
 IF OBJECT_ID(N'{dropObj}', N'{dropType}') IS NOT NULL
     DROP {ObjectType} {ProcedureOrViewName};
 ";
-                await using (var dropCmd = new SqlCommand(dropScript, con))
+                await using (var dropCmd = new SqlCommand(dropScript, con, tx))
                     await dropCmd.ExecuteNonQueryAsync();
 
                 // Execute new script
-                await using var cmd = new SqlCommand(SqlScript, con);
+                await using var cmd = new SqlCommand(SqlScript, con, tx);
                 cmd.CommandType = CommandType.Text;
                 await cmd.ExecuteNonQueryAsync();
+                await tx.CommitAsync();
 
                 _logger.LogInformation(
                     "{ObjectType} '{Name}' created or updated by {User} at {Time}",

@@ -41,7 +41,7 @@ namespace ZenbeRio.Pages.LoginPage
             }
 
             var user = await _db.Users.FirstOrDefaultAsync(u => u.UserName == (UserName ?? "").Trim());
-            if (user == null || string.IsNullOrEmpty(Password) || user.Password != ZenbeRioDbContext.HashPassword(Password))
+            if (user == null || string.IsNullOrEmpty(Password) || !ZenbeRioDbContext.VerifyPassword(user.Password, Password))
             {
                 ErrorMessage = "Invalid username or password.";
                 return Page();

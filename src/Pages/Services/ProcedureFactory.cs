@@ -363,7 +363,7 @@ END
                                 SET NOCOUNT ON;
                                 SELECT InPassId, InDate, CustName, ContainerNo, IsoName, MoveName,
                                 ( SELECT TOP 1 BoxStatus FROM ContStatuses WHERE ContStatuses.InPassId = v_Inwards.InPassId 
-                                AND ContStatuses.ContainerNo = v_Inwards.ContainerNo ) AS Status FROM  v_Inwards
+                                AND ContStatuses.ContainerNo = v_Inwards.ContainerNo ORDER BY ContStatuses.StatusDate DESC ) AS Status FROM  v_Inwards
                                 WHERE LineId = @LineId AND OutPassId = 0
                                 AND (@DepotId IS NULL OR DepotId = @DepotId)
                                 ORDER BY InPassDate;
@@ -473,7 +473,7 @@ BEGIN
     WHERE v.OutPassId = 0
       AND (@DepotId IS NULL OR v.DepotId = @DepotId)
       AND (@SearchContainerNo IS NULL OR v.ContainerNo LIKE '%' + @SearchContainerNo + '%')
-    ORDER BY v.InDate
+    ORDER BY v.InPassDate
     OFFSET (@PageIndex - 1) * @PageSize ROWS
     FETCH NEXT @PageSize ROWS ONLY;
 
@@ -490,8 +490,8 @@ BEGIN
 
         /// <summary>
         /// Each table is cleared before two demo rows are inserted, so running the procedure again
-        /// leaves the same rows rather than adding duplicates. The liners use custid 1, so they
-        /// depend on the identity values that customers receives.
+        /// leaves the same rows rather than adding duplicates. The liners use the first of the
+        /// customers just inserted, whatever identity values they receive.
         /// </summary>
         public static StoredProcedureItem InsertTestRecords(bool dropFirst)
         {
@@ -518,8 +518,8 @@ insert into drivers ( drivername, licenseno, aadhaarno, contactno ) values ('Dri
 insert into drivers ( drivername, licenseno, aadhaarno, contactno ) values ('Driver Two',' ', ' ', ' ') 
 
 delete from liners
-insert into liners ( linename, custid, authorid, emailid, islineredi ) values ( 'MSC Ltd', 1, 'MSC', 'sales@line-one.example', 0)
-insert into liners ( linename, custid, authorid, emailid, islineredi ) values ( 'Maersk Ltd', 1, 'MSK', 'sales@line-two.example', 0)
+insert into liners ( linename, custid, authorid, emailid, islineredi ) values ( 'MSC Ltd', (select min(custid) from customers), 'MSC', 'sales@line-one.example', 0)
+insert into liners ( linename, custid, authorid, emailid, islineredi ) values ( 'Maersk Ltd', (select min(custid) from customers), 'MSK', 'sales@line-two.example', 0)
 
 delete from places
 insert into places ( placename, description ) values ( 'Chennai' , 'Chennai' )

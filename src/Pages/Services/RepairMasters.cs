@@ -79,8 +79,8 @@ namespace ZenbeRio.Pages.Services
                     new Component { CompId = "RSW", CompName = "Right Side Wall",         Group = "Side Panel Assembly" },
                     new Component { CompId = "BR",  CompName = "Bottom Rail",             Group = "Side Panel Assembly" },
                     new Component { CompId = "CP",  CompName = "Corner Post",             Group = "Side Panel Assembly" },
-                    new Component { CompId = "FW",  CompName = "Front Wall",              Group = "Front & Real Assembly" },
-                    new Component { CompId = "RW",  CompName = "Rear Wall (Door End)",    Group = "Front & Real Assembly" },
+                    new Component { CompId = "FW",  CompName = "Front Wall",              Group = "Front & Rear Assembly" },
+                    new Component { CompId = "RW",  CompName = "Rear Wall (Door End)",    Group = "Front & Rear Assembly" },
                     new Component { CompId = "RF",  CompName = "Roof Panel",              Group = "Roof Assembly" },
                     new Component { CompId = "FL",  CompName = "Floor",                   Group = "Floor Assembly" },
                     new Component { CompId = "CM",  CompName = "Cross Member",            Group = "Floor Assembly" },
@@ -91,12 +91,12 @@ namespace ZenbeRio.Pages.Services
                     new Component { CompId = "PT",  CompName = "Partition",               Group = "Interior Assembly" },
                     new Component { CompId = "CSC", CompName = "CSC Plate",               Group = "Markings & Plates" },
                     new Component { CompId = "MRK", CompName = "Markings & Labels",       Group = "Markings & Plates" },
-                    new Component { CompId = "RU",  CompName = "Reefer Unit",             Group = "Specialized (Reefer/Tank/Flat Rack" },
-                    new Component { CompId = "EV",  CompName = "Evaporator",              Group = "Specialized (Reefer/Tank/Flat Rack" },
-                    new Component { CompId = "CN",  CompName = "Condenser",               Group = "Specialized (Reefer/Tank/Flat Rack" },
-                    new Component { CompId = "TK",  CompName = "Tank Shell",              Group = "Specialized (Reefer/Tank/Flat Rack" },
-                    new Component { CompId = "FR",  CompName = "Flat Rack Beam",          Group = "Specialized (Reefer/Tank/Flat Rack" },
-                    new Component { CompId = "TW",  CompName = "Twist Lock Housing",      Group = "Specialized (Reefer/Tank/Flat Rack" }
+                    new Component { CompId = "RU",  CompName = "Reefer Unit",             Group = "Specialized (Reefer/Tank/Flat Rack)" },
+                    new Component { CompId = "EV",  CompName = "Evaporator",              Group = "Specialized (Reefer/Tank/Flat Rack)" },
+                    new Component { CompId = "CN",  CompName = "Condenser",               Group = "Specialized (Reefer/Tank/Flat Rack)" },
+                    new Component { CompId = "TK",  CompName = "Tank Shell",              Group = "Specialized (Reefer/Tank/Flat Rack)" },
+                    new Component { CompId = "FR",  CompName = "Flat Rack Beam",          Group = "Specialized (Reefer/Tank/Flat Rack)" },
+                    new Component { CompId = "TW",  CompName = "Twist Lock Housing",      Group = "Specialized (Reefer/Tank/Flat Rack)" }
 
                 });
                 await _context.SaveChangesAsync();

@@ -25,12 +25,6 @@ namespace ZenbeRio.Controllers.Api.Mobile
             public string? Username { get; set; }
             public string? Password { get; set; }
         }
-        private static string HashPassword(string password)
-        {
-            var bytes = System.Text.Encoding.UTF8.GetBytes(password);
-            var hash = System.Security.Cryptography.SHA256.HashData(bytes);
-            return Convert.ToBase64String(hash);
-        }
 
         [HttpPost("login")]
         [AllowAnonymous]
@@ -42,7 +36,7 @@ namespace ZenbeRio.Controllers.Api.Mobile
             var user = await _context.Users.FirstOrDefaultAsync(u => u.UserName == request.Username.Trim());
             if (user == null || string.IsNullOrEmpty(user.Password))
                 return Unauthorized(new { success = false, message = "Invalid username or password." });
-            if (!user.Password.Equals(HashPassword(request.Password)))
+            if (!ZenbeRioDbContext.VerifyPassword(user.Password, request.Password))
                 return Unauthorized(new { success = false, message = "Invalid username or password." });
 
             if (!user.MobileAppAccess)

@@ -80,9 +80,9 @@ namespace ZenbeRio.Pages.HouseKeep.YTubeDownloader
             }
             catch (Exception ex)
             {
-                // Errors are written to the console and not rethrown, so the returned task
-                // completes the same way on success and failure.
+                // Errors are written to the console and rethrown, so the caller sees the failure.
                 Console.WriteLine("Error: " + ex.Message);
+                throw;
             }
         }
 
