@@ -178,7 +178,7 @@ public class ReportsTests(AppFactory app)
     [Fact]
     public async Task Report_template_columns_drive_the_paged_searchable_activity_report_and_its_exports()
     {
-        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddSeconds(i))).ToArray();
+        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddSeconds(i))).Append(new("ACTVOLD0001", "22G1", Today.AddDays(-10))).ToArray();
         var lineId = await SeedLineAsync("Actv Line", boxes);
         var client = await ClientAsync();
         var template = $"/HouseKeep/ReportTemplate/ReportTemplate?LineId={lineId}&RepName=Inward";
@@ -208,6 +208,8 @@ public class ReportsTests(AppFactory app)
             System.Text.RegularExpressions.Regex.Match(html, "href=\"([^\"]*handler=ExportExcel[^\"]*)\"").Groups[1].Value)))).Worksheet("Report");
         Assert.Equal("ACTV0000021", (await ExportLinkOf(page2)).Cell(5, 2).GetString());
         Assert.Equal("ACTV0000017", (await ExportLinkOf(await client.GetStringAsync(report + "&Search=0000017"))).Cell(5, 2).GetString());
+        // With no dates the exports take the page's default range, so a box gated in ten days ago stays out of both.
+        Assert.True((await WorkbookAsync(await client.GetAsync(report + "&Search=OLD&handler=ExportExcel"))).Worksheet("Report").Cell(5, 2).IsEmpty());
         var all = await WorkbookAsync(await client.GetAsync(report + "&handler=ExportAll"));
         Assert.Equal(new[] { "Inward", "Outward", "Stock", "AVList" }, all.Worksheets.Select(w => w.Name).ToArray());
         Assert.Equal(22, all.Worksheet("Inward").RowsUsed().Count() - 4);

@@ -368,6 +368,8 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
             {
                 int originalPage = PageNumber;
                 int originalPageSize = PageSize;
+                FromDate ??= DateTime.Today.AddDays(-7);
+                ToDate ??= DateTime.Now;
 
                 int depotId =
                     HttpContext.Session.GetInt32("DepotId") ?? 0;
@@ -525,6 +527,8 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
         {
             PageNumber = int.TryParse(Request.Query["PageNumber"], out var pn) ? pn : 1;
             Search = Request.Query["Search"].ToString();
+            FromDate ??= DateTime.Today.AddDays(-7);
+            ToDate ??= DateTime.Now;
             await LoadTemplate();
             await LoadReport();
 
