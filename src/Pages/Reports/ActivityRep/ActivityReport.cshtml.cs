@@ -411,7 +411,7 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
                 
 
                   
-                    ws.Range(row, 1, row, totalCols).Merge().Value = rpt == "Stock" ? "Activity Report (Stock) - Current Stock" : $"Activity Report ({rpt})  From: {FromDate:yyyy-MM-dd HH:mm}   To: {ToDate:yyyy-MM-dd HH:mm}" ;
+                    ws.Range(row, 1, row, totalCols).Merge().Value = rpt is "Stock" or "AVList" ? $"Activity Report ({rpt}) - Current Stock" : $"Activity Report ({rpt})  From: {FromDate:yyyy-MM-dd HH:mm}   To: {ToDate:yyyy-MM-dd HH:mm}" ;
 
                     ws.Row(row).Style.Font.Bold = true;
                     ws.Row(row).Style.Font.FontSize = 12;
@@ -546,7 +546,7 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
             row++;
 
             ws.Range(row, 1, row, totalCols).Merge();
-            ws.Cell(row, 1).Value = ReportType == "Stock" ? $"Activity Report: Current Stock" : $"Activity Report From: {FromDate?.ToString("yyyy-MM-dd HH:mm")} To: {ToDate?.ToString("yyyy-MM-dd HH:mm")}";
+            ws.Cell(row, 1).Value = ReportType is "Stock" or "AVList" ? $"Activity Report: Current Stock" : $"Activity Report From: {FromDate?.ToString("yyyy-MM-dd HH:mm")} To: {ToDate?.ToString("yyyy-MM-dd HH:mm")}";
             ws.Cell(row, 1).Style.Font.Bold = true;
             ws.Cell(row, 1).Style.Alignment.Horizontal = ClosedXML.Excel.XLAlignmentHorizontalValues.Left;
             row++;
