@@ -138,6 +138,11 @@ public class ReportsTests(AppFactory app)
         var sheet = (await WorkbookAsync(export)).Worksheet("Outward Register");
         Assert.Equal($"{p}1000001", sheet.Cell(3, 7).GetString());
         Assert.True(sheet.Cell(4, 7).IsEmpty());
+
+        // A gate-out in the last minute of the day counts by default, and an end date without a time takes in that whole day.
+        await SeedLineAsync("Outl Line", new Box("OUTL0000001", "22G1", Today.AddHours(8), Today.AddDays(1).AddSeconds(-30)));
+        Assert.Matches(@"<td>Outl Line</td><td class=""text-end"">1</td>", await client.GetStringAsync("/Reports/BoxOut/Index?SearchLineName=Outl"));
+        Assert.Matches(@"<td>Outw Line</td><td class=""text-end"">1</td>", await client.GetStringAsync($"/Reports/BoxOut/Index?SearchLineName=Outw&ToDate={Today:yyyy-MM-dd}"));
     }
 
     [Fact]

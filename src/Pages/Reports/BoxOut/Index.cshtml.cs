@@ -45,11 +45,13 @@ namespace ZenbeRio.Pages.Reports.BoxOut
                    SUM(CASE WHEN SizeNo='40' THEN 1 ELSE 0 END) Tot40,
                    COUNT(*) Total
             FROM V_Outwards
-            WHERE OutPassDate BETWEEN @From AND @To AND (@Search IS NULL OR LineName LIKE '%' + @Search + '%')
+            WHERE OutPassDate >= @From AND OutPassDate < @To AND (@Search IS NULL OR LineName LIKE '%' + @Search + '%')
             GROUP BY LineId, LineName
             ORDER BY LineName", con);
                 cmd.Parameters.AddWithValue("@From", FromDate);
-                cmd.Parameters.AddWithValue("@To", ToDate);
+                // The end is exclusive: a ToDate with no time part takes in that whole day, and any
+                // other time, such as the default 23:59, the whole of its minute.
+                cmd.Parameters.AddWithValue("@To", ToDate.TimeOfDay == TimeSpan.Zero ? ToDate.AddDays(1) : ToDate.AddMinutes(1));
                 // A blank or whitespace search becomes NULL, which makes the LIKE clause match
                 // every line.
                 cmd.Parameters.AddWithValue("@Search", string.IsNullOrWhiteSpace(SearchLineName) ? DBNull.Value : (object)SearchLineName);
