@@ -149,6 +149,18 @@ public class ReportsTests(AppFactory app)
     public async Task Liner_stock_counts_what_is_left_and_its_details_sort_search_and_export()
     {
         var (lineId, p) = await ThreeInOneOutAsync("Stok Line");
+        // A fourth box of the line stands in another depot, out of the signed-in depot's summary and details.
+        await SeedLineAsync("Far Line", new Box($"{p}1000004", "22G1", Today.AddHours(8)));
+        using (var scope = app.Services.CreateScope())
+        {
+            var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
+            var far = new ContainerDepot { DepotName = "Yard Two", DisplayName = "Yard Two", Emailid = "yard2@example.com" };
+            db.ContainerDepots.Add(far);
+            await db.SaveChangesAsync();
+            var inward = await db.Inwards.SingleAsync(i => db.InTrans.Any(t => t.InPassId == i.InPassId && t.ContainerNo == $"{p}1000004"));
+            (inward.LineId, inward.DepotId) = (lineId, far.DepotId);
+            await db.SaveChangesAsync();
+        }
         var client = await ClientAsync();
 
         Assert.Matches(@"Stok Line</a></td>\s*<td class=""text-end"">1</td><td class=""text-end"">1</td><td class=""text-end"">2</td>",
@@ -159,6 +171,7 @@ public class ReportsTests(AppFactory app)
         var sorted = await client.GetStringAsync($"/Reports/LinerStocks/Details?LineId={lineId}&SortColumn=ContainerNo&SortDirection=desc");
         Assert.True(sorted.IndexOf($"{p}1000003") < sorted.IndexOf($"{p}1000002"));
         Assert.DoesNotContain($"{p}1000001", sorted);
+        Assert.DoesNotContain($"{p}1000004", sorted);
         var searched = await client.GetStringAsync($"/Reports/LinerStocks/Details?LineId={lineId}&SearchContainerNo=1000003");
         Assert.DoesNotContain($"{p}1000002", searched);
         var export = await AppFactory.PostFormAsync(client, "/Reports/LinerStocks/Details?handler=Export", new() { ["LineId"] = lineId.ToString() }, $"/Reports/LinerStocks/Details?LineId={lineId}");

@@ -68,10 +68,12 @@ SELECT InPassId, InDate, CustName, ContainerNo, IsoName, MoveName, Status
 FROM dbo.V_Inwards
 WHERE LineId = @LineId
   AND OutPassId = 0
+  AND (@DepotId IS NULL OR DepotId = @DepotId)
 ORDER BY InPassDate;", con);
 
 
             cmd.Parameters.Add("@LineId", SqlDbType.Int).Value = LineId;
+            cmd.Parameters.Add("@DepotId", SqlDbType.Int).Value = HttpContext.Session.GetInt32("DepotId") ?? (object)DBNull.Value;
 
             await con.OpenAsync();
             using var reader = await cmd.ExecuteReaderAsync();
