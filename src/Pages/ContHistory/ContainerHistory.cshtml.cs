@@ -84,7 +84,7 @@ namespace ZenbeRio.Pages.ContHistory
             // the next 6, and a page past the last one returns an empty list.
             InwardList = await inQuery
                 .OrderBy(x => x.InPassId)
-                .Skip((InPage - 1) * PageSize)
+                .Skip(Math.Max(InPage - 1, 0) * PageSize)
                 .Take(PageSize)
                 .ToListAsync();
 
@@ -97,7 +97,7 @@ namespace ZenbeRio.Pages.ContHistory
             // list moving.
             OutwardList = await outQuery
                 .OrderBy(x => x.OutPassId)
-                .Skip((OutPage - 1) * PageSize)
+                .Skip(Math.Max(OutPage - 1, 0) * PageSize)
                 .Take(PageSize)
                 .ToListAsync();
         }
