@@ -95,9 +95,8 @@ namespace ZenbeRio.Pages.Reports.BoxIn
             cmd.Parameters.Add("@ToDate", SqlDbType.DateTime).Value = toDate;
             cmd.Parameters.Add("@PageIndex", SqlDbType.Int).Value = pageNumber;
             cmd.Parameters.Add("@PageSize", SqlDbType.Int).Value = pageSize;
-            // Unlike the count query, blank text is not turned into NULL here; only a null search
-            // skips the filter.
-            cmd.Parameters.AddWithValue("@ContainerNo", (object?)SearchContainerNo ?? DBNull.Value);
+            // As in the count query, blank text is turned into NULL, which skips the filter.
+            cmd.Parameters.AddWithValue("@ContainerNo", string.IsNullOrWhiteSpace(SearchContainerNo) ? DBNull.Value : SearchContainerNo);
 
             await con.OpenAsync();
             using var reader = await cmd.ExecuteReaderAsync();
