@@ -138,12 +138,29 @@ public class ReportsTests(AppFactory app)
         var sheet = (await WorkbookAsync(export)).Worksheet("Outward Register");
         Assert.Equal($"{p}1000001", sheet.Cell(3, 7).GetString());
         Assert.True(sheet.Cell(4, 7).IsEmpty());
+
+        // A gate-out in the last minute of the day counts by default, and an end date without a time takes in that whole day.
+        await SeedLineAsync("Outl Line", new Box("OUTL0000001", "22G1", Today.AddHours(8), Today.AddDays(1).AddSeconds(-30)));
+        Assert.Matches(@"<td>Outl Line</td><td class=""text-end"">1</td>", await client.GetStringAsync("/Reports/BoxOut/Index?SearchLineName=Outl"));
+        Assert.Matches(@"<td>Outw Line</td><td class=""text-end"">1</td>", await client.GetStringAsync($"/Reports/BoxOut/Index?SearchLineName=Outw&ToDate={Today:yyyy-MM-dd}"));
     }
 
     [Fact]
     public async Task Liner_stock_counts_what_is_left_and_its_details_sort_search_and_export()
     {
         var (lineId, p) = await ThreeInOneOutAsync("Stok Line");
+        // A fourth box of the line stands in another depot, out of the signed-in depot's summary and details.
+        await SeedLineAsync("Far Line", new Box($"{p}1000004", "22G1", Today.AddHours(8)));
+        using (var scope = app.Services.CreateScope())
+        {
+            var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
+            var far = new ContainerDepot { DepotName = "Yard Two", DisplayName = "Yard Two", Emailid = "yard2@example.com" };
+            db.ContainerDepots.Add(far);
+            await db.SaveChangesAsync();
+            var inward = await db.Inwards.SingleAsync(i => db.InTrans.Any(t => t.InPassId == i.InPassId && t.ContainerNo == $"{p}1000004"));
+            (inward.LineId, inward.DepotId) = (lineId, far.DepotId);
+            await db.SaveChangesAsync();
+        }
         var client = await ClientAsync();
 
         Assert.Matches(@"Stok Line</a></td>\s*<td class=""text-end"">1</td><td class=""text-end"">1</td><td class=""text-end"">2</td>",
@@ -154,6 +171,7 @@ public class ReportsTests(AppFactory app)
         var sorted = await client.GetStringAsync($"/Reports/LinerStocks/Details?LineId={lineId}&SortColumn=ContainerNo&SortDirection=desc");
         Assert.True(sorted.IndexOf($"{p}1000003") < sorted.IndexOf($"{p}1000002"));
         Assert.DoesNotContain($"{p}1000001", sorted);
+        Assert.DoesNotContain($"{p}1000004", sorted);
         var searched = await client.GetStringAsync($"/Reports/LinerStocks/Details?LineId={lineId}&SearchContainerNo=1000003");
         Assert.DoesNotContain($"{p}1000002", searched);
         var export = await AppFactory.PostFormAsync(client, "/Reports/LinerStocks/Details?handler=Export", new() { ["LineId"] = lineId.ToString() }, $"/Reports/LinerStocks/Details?LineId={lineId}");
@@ -178,7 +196,7 @@ public class ReportsTests(AppFactory app)
     [Fact]
     public async Task Report_template_columns_drive_the_paged_searchable_activity_report_and_its_exports()
     {
-        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddSeconds(i))).ToArray();
+        var boxes = Enumerable.Range(1, 22).Select(i => new Box($"ACTV{i:0000000}", "22G1", Today.AddSeconds(i))).Append(new("ACTVOLD0001", "22G1", Today.AddDays(-10))).ToArray();
         var lineId = await SeedLineAsync("Actv Line", boxes);
         var client = await ClientAsync();
         var template = $"/HouseKeep/ReportTemplate/ReportTemplate?LineId={lineId}&RepName=Inward";
@@ -208,6 +226,8 @@ public class ReportsTests(AppFactory app)
             System.Text.RegularExpressions.Regex.Match(html, "href=\"([^\"]*handler=ExportExcel[^\"]*)\"").Groups[1].Value)))).Worksheet("Report");
         Assert.Equal("ACTV0000021", (await ExportLinkOf(page2)).Cell(5, 2).GetString());
         Assert.Equal("ACTV0000017", (await ExportLinkOf(await client.GetStringAsync(report + "&Search=0000017"))).Cell(5, 2).GetString());
+        // With no dates the exports take the page's default range, so a box gated in ten days ago stays out of both.
+        Assert.True((await WorkbookAsync(await client.GetAsync(report + "&Search=OLD&handler=ExportExcel"))).Worksheet("Report").Cell(5, 2).IsEmpty());
         var all = await WorkbookAsync(await client.GetAsync(report + "&handler=ExportAll"));
         Assert.Equal(new[] { "Inward", "Outward", "Stock", "AVList" }, all.Worksheets.Select(w => w.Name).ToArray());
         Assert.Equal(22, all.Worksheet("Inward").RowsUsed().Count() - 4);
