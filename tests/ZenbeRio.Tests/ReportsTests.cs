@@ -294,4 +294,36 @@ public class ReportsTests(AppFactory app)
         Assert.Contains("Page 2 of 2", await client.GetStringAsync(url + "9"));
         Assert.Contains("Page 1 of 2", await client.GetStringAsync(url + "0"));
     }
+
+    [Fact]
+    public async Task Stock_procedures_give_the_newest_status_and_order_by_gate_in_time()
+    {
+        // A came in on 2 January and B on 1 February: as dd/mm/yyyy text B's date sorts first.
+        var lineId = await SeedLineAsync("Sreg Line", new Box("SREG0000001", "22G1", new DateTime(2026, 1, 2, 8, 0, 0)),
+            new Box("SREG0000002", "22G1", new DateTime(2026, 2, 1, 8, 0, 0)));
+        await ClientAsync();
+        using (var scope = app.Services.CreateScope())
+        {
+            var db = scope.ServiceProvider.GetRequiredService<ZenbeRioDbContext>();
+            var a = await db.InTrans.SingleAsync(t => t.ContainerNo == "SREG0000001");
+            db.ContStatuses.Add(new ContStatus { BoxStatus = "AV", ContainerNo = a.ContainerNo, InPassId = (int)a.InPassId!, InTranId = a.InTranId, StatusDate = new DateTime(2026, 1, 3) });
+            db.ContStatuses.Add(new ContStatus { BoxStatus = "DM", ContainerNo = a.ContainerNo, InPassId = (int)a.InPassId!, InTranId = a.InTranId, StatusDate = new DateTime(2026, 1, 5) });
+            await db.SaveChangesAsync();
+        }
+
+        async Task<List<(string ContainerNo, string? Status)>> RowsAsync(string procedure, string parameter, object value)
+        {
+            await using var con = new Microsoft.Data.SqlClient.SqlConnection(app.ConnectionString);
+            await con.OpenAsync();
+            await using var cmd = new Microsoft.Data.SqlClient.SqlCommand(procedure, con) { CommandType = System.Data.CommandType.StoredProcedure };
+            cmd.Parameters.AddWithValue(parameter, value);
+            await using var rd = await cmd.ExecuteReaderAsync();
+            var rows = new List<(string, string?)>();
+            while (await rd.ReadAsync()) rows.Add((rd.GetString(rd.GetOrdinal("ContainerNo")), rd["Status"] as string));
+            return rows;
+        }
+
+        Assert.Equal(new[] { ("SREG0000001", (string?)"DM"), ("SREG0000002", null) }, await RowsAsync("Sp_Get_LinerStockDetails", "@LineId", lineId));
+        Assert.Equal(new[] { "SREG0000001", "SREG0000002" }, (await RowsAsync("Sp_Get_StockRegister", "@SearchContainerNo", "SREG")).Select(r => r.ContainerNo));
+    }
 }
