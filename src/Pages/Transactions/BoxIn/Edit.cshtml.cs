@@ -270,13 +270,25 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
 
             foreach (var item in Entry.InTranItems)
             {
-                if (!string.IsNullOrWhiteSpace(item.ContainerNo))
+                // Only saved rows are counted, as only they are updated below: a container typed
+                // into a blank row is not stored, so it is not charged either.
+                if (item.InTranId > 0 && !string.IsNullOrWhiteSpace(item.ContainerNo))
                 {
                     // The null-forgiving access holds only because the earlier loop added a model
                     // error for any named container without SizeTypeId and returned before
                     // reaching here. GetSizeLength throws on an unknown id or a size text
-                    // containing neither 20 nor 40, and that exception is not caught on this path.
-                    int size = GetSizeLength(item.SizeTypeId!.Value);
+                    // containing neither 20 nor 40; that is shown as a validation message.
+                    int size;
+                    try
+                    {
+                        size = GetSizeLength(item.SizeTypeId!.Value);
+                    }
+                    catch (Exception ex)
+                    {
+                        ModelState.AddModelError("", ex.Message);
+                        await LoadDropdownsAsync();
+                        return Page();
+                    }
 
                     if (size == 20) total20++;
                     else if (size == 40) total40++;
