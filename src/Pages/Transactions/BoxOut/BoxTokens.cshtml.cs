@@ -210,12 +210,15 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
                             LineName = x.Liner != null ? x.Liner.LineName : "",
                             OutPassNo = x.OutPassNo,
                             Status = x.Status,
-                            WaitingTime = x.OutPassOn == null
-                          ? DateTime.Now.Subtract(x.EntryOn).ToString(@"hh\:mm")
-                          : (x.OutPassOn.Value.Subtract(x.EntryOn)).ToString(@"hh\:mm")
+                            WaitingTime = WaitText(x.OutPassOn == null
+                          ? DateTime.Now.Subtract(x.EntryOn)
+                          : x.OutPassOn.Value.Subtract(x.EntryOn))
                         })
                         .ToListAsync();
         }
+
+        // Whole hours, days included: a wait of a day and two hours reads 26:00.
+        private static string WaitText(TimeSpan wait) => $"{(int)wait.TotalHours:00}:{wait:mm}";
 
         private async Task LoadLineList()
         {
