@@ -563,7 +563,7 @@ ORDER BY Dt
                 throw new Exception("SMTP Server missing");
 
             // MAIL
-            var mail = new MailMessage();
+            using var mail = new MailMessage();
             mail.From = new MailAddress(email.EmailId);
             mail.To.Add(line.EmailId);
 
@@ -575,7 +575,7 @@ ORDER BY Dt
 
             mail.Attachments.Add(new Attachment(path));
 
-            var smtp = new SmtpClient
+            using var smtp = new SmtpClient
             {
                 Host = email.SmtpServer,
                 Port = email.SmtpPort,
@@ -599,7 +599,7 @@ UPDATE InTrans
 SET MailSent='Yes',
     MailSentOn=GETDATE()
 WHERE InTranId=@Id
-AND (MailSent IS NULL OR MailSent='No')",
+AND (MailSent IS NULL OR LTRIM(RTRIM(MailSent)) = '' OR UPPER(LTRIM(RTRIM(MailSent))) = 'NO')",
                             new Microsoft.Data.SqlClient.SqlParameter("@Id", r.Id));
                     }
                     else
@@ -609,7 +609,7 @@ UPDATE OutTrans
 SET MailSent='Yes',
     MailSentOn=GETDATE()
 WHERE OutTranId=@Id
-AND (MailSent IS NULL OR MailSent='No')",
+AND (MailSent IS NULL OR LTRIM(RTRIM(MailSent)) = '' OR UPPER(LTRIM(RTRIM(MailSent))) = 'NO')",
                             new Microsoft.Data.SqlClient.SqlParameter("@Id", r.Id));
                     }
                 }
