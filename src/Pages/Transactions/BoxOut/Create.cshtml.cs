@@ -433,7 +433,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 
 					_context.OutTrans.Add(box);
 
-					var inTran = await _context.InTrans.FirstOrDefaultAsync(x => x.InPassId == item.InPassId && x.ContainerNo == item.ContainerNo);
+					var inTran = await _context.InTrans.FirstOrDefaultAsync(x => x.InTranId == containerToInTranId[item.ContainerNo]);
 
 					if (inTran != null)
 					{
