@@ -261,13 +261,15 @@ public class GateTests(AppFactory app)
         Assert.Contains(a, list);
         Assert.DoesNotContain(b, list);
 
-        var f = await InForm(p, "CREDIT", (a, m.S20));
+        // The second, blank row of the edit form is not saved, so it is not charged either.
+        var f = await InForm(p, "CREDIT", (a, m.S20), (Box(), m.S20));
         f["Entry.InPassId"] = $"{pa}";
         f["Entry.VehicleNo"] = "TN22ED0001";
         f["Entry.InTranItems[0].InTranId"] = $"{(await Tran(a)).InTranId}";
         f["Entry.InTranItems[0].Remarks"] = "Dented door";
         Assert.Equal(HttpStatusCode.Redirect, (await AppFactory.PostFormAsync(c, "/Transactions/BoxIn/Edit", f, $"/Transactions/BoxIn/Edit?id={pa}")).StatusCode);
         Assert.Equal(("TN22ED0001", "Dented door"), await Db(async db => ((await db.Inwards.FindAsync(pa))!.VehicleNo, (await Tran(a)).Remarks)));
+        Assert.Equal(1239m, (await Db(db => db.AccTrans.SingleAsync(x => x.Reference == $"IN-{pa}"))).Debit);
 
         await AppFactory.PostFormAsync(c, $"/Transactions/BoxIn/Delete?id={pb}", new(), "/Transactions/BoxIn/Index");
         Assert.False(await Db(db => db.InTrans.AnyAsync(t => t.InPassId == pb)));
@@ -400,5 +402,9 @@ public class GateTests(AppFactory app)
         Assert.Contains("Kumar", grid);
         Assert.DoesNotContain(v2, grid);
         Assert.DoesNotContain(v1, await c.GetStringAsync($"/Transactions/BoxOut/BoxTokens?ToDate={DateTime.Today.AddDays(-1):yyyy-MM-dd}&LineId={p.Line}"));
+
+        // A wait of over a day counts its whole hours.
+        await Db(async db => { (await db.BoxTokens.FindAsync(t1.BoxTokenId))!.EntryOn = DateTime.Now.AddHours(-26); return await db.SaveChangesAsync(); });
+        Assert.Contains("<td>26:0", await c.GetStringAsync($"/Transactions/BoxOut/BoxTokens?FromDate={day}&ToDate={day}&LineId={p.Line}"));
     }
 }

@@ -102,8 +102,9 @@ public class StatusTests(AppFactory app)
     public async Task ZimEdi_loads_moves_sends_the_file_by_mail_and_marks_the_rows_sent_once()
     {
         var client = await ClientAsync();
-        var (inBox, outBox) = (NewBox(), NewBox());
+        var (inBox, outBox, blank) = (NewBox(), NewBox(), NewBox());
         SeedIn(inBox, new DateTime(2031, 3, 1, 10, 0, 0), moveId: 3);
+        SeedIn(blank, new DateTime(2031, 3, 1, 10, 30, 0), moveId: 3, mailSent: "");   // unsent too
         SeedOut(outBox, new DateTime(2031, 3, 1, 11, 0, 0), moveId: 12, seal: "SL1");
         var range = Range(new DateTime(2031, 3, 1));
 
@@ -119,7 +120,8 @@ public class StatusTests(AppFactory app)
         var edi = File.ReadAllText(Path.Combine("wwwroot/edi", Regex.Match(mail, @"ZCOM_INMAADWG_\d{14}\.edi").Value));
         Assert.Contains($"L+{inBox[..4]}+{inBox[4..]}+010331+1000+GTIN+IMP", edi);
         Assert.Contains($"L+{outBox[..4]}+{outBox[4..]}+010331+1100+GTOU+EXP", edi);
-        Assert.Equal(("Yes", "Yes"), Db(db => (db.InTrans.Single(t => t.ContainerNo == inBox).MailSent, db.OutTrans.Single(t => t.ContainerNo == outBox).MailSent)));
+        Assert.Equal(("Yes", "Yes", "Yes"), Db(db => (db.InTrans.Single(t => t.ContainerNo == inBox).MailSent, db.InTrans.Single(t => t.ContainerNo == blank).MailSent,
+            db.OutTrans.Single(t => t.ContainerNo == outBox).MailSent)));
         var again = await Read(await AppFactory.PostFormAsync(client, EdiUrl + "?handler=Send", range(), EdiUrl));
         Assert.Contains("No unsent ZIM In/Out EDI data", again);
         Assert.Equal(before.Length + 1, Directory.GetFiles(MailDir).Length);
