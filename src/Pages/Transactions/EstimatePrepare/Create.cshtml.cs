@@ -261,17 +261,6 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 }).ToList();
                 if (newItems.Any())
                 {
-                    Estimate = new Estimate
-                    {
-                        ContainerNo = ContainerNo ?? "",
-                        InPassId = InPassId,
-                        EstimateDate = DateTime.Today,
-                        EstimateNo = "AUTO"
-                    };
-
-                    _context.Estimates.Add(Estimate);
-                    await _context.SaveChangesAsync();
-
                     foreach (var item in newItems)
                         item.EstimateId = Estimate.EstimateId;
 
@@ -437,7 +426,9 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             // NEW estimate
             if (Estimate.EstimateId == 0)
             {
-                // Auto generate EstimateNo (EST0001, EST0002, ...)
+                // Auto generate EstimateNo (EST0001, EST0002, ...). Serializable isolation keeps two
+                // concurrent saves from reading the same last number.
+                using var tx = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
                 var lastNo = await _context.Estimates
                      .OrderByDescending(x => x.EstimateId)   // ? real last inserted row
                      .Select(x => x.EstimateNo)
@@ -465,6 +456,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
                 _context.EstimateItems.AddRange(EstimateItems);
                 await _context.SaveChangesAsync();
+                await tx.CommitAsync();
             }
             else
             {
