@@ -47,6 +47,8 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
                 return Content("Container not found");
 
             var inward = transaction.Inward;
+            if (inward == null)
+                return Content("Inward record missing");
             // Survey items and images are keyed by this InPassId, so the report covers only this
             // inward pass of the container.
             int inPassId = inward.InPassId;
