@@ -189,14 +189,20 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
 
             if (String.IsNullOrWhiteSpace(ContainerNo)) return RedirectToPage();
             // Side, Area and PanelNo have max lengths of 1, 1 and 2, so a total under 4 means one
-            // of them is missing or the panel is one character. For example, "L" + "B" + "03"
-            // gives "LB03". A null part joins as empty, so a null part also fails this check.
+            // of them is missing or the panel is one character, and over 4 means one is too long.
+            // For example, "L" + "B" + "03" gives "LB03". A null part joins as empty, so a null
+            // part also fails this check.
             string locationId = Side + Area + PanelNo;
 
-            if (locationId.Length < 4)
+            if (locationId.Length != 4)
             {
                 ErrorMessage = "Invalid Location";
-                // Survey lines must be reloaded on this path because the post does not carry them.
+                // The header and survey lines must be reloaded on this path because the post does
+                // not carry them.
+                if (SurveyId.HasValue)
+                    PreSurveyHeader = await _context.SurveyHeaders.Include(x => x.SizeType).FirstOrDefaultAsync(x => x.SurveyId == SurveyId.Value);
+                else
+                    InwardHeader = await _context.Inwards.Include(i => i.Liner).Include(i => i.Customer).Include(i => i.Movement).FirstOrDefaultAsync(i => i.InPassId == InPassId);
                 await LoadSurveyItems();
                 return Page();
             }
