@@ -92,9 +92,11 @@ namespace ZenbeRio.Pages.Transactions.StatusUpdate
                 return Page();
             }
 
-            // Reloaded by id instead of trusting posted data; this query does not recheck
-            // OutPassId or DontLift, so a record already released or gated out is updated again.
-            var record = await _context.InTrans.FirstOrDefaultAsync(t => t.InTranId == InTranId);
+            // Reloaded by id instead of trusting posted data, with the search's OutPassId and
+            // DontLift checks again, so a record already released or gated out is not updated.
+            var record = await _context.InTrans.FirstOrDefaultAsync(t => t.InTranId == InTranId
+                                                                    && (t.OutPassId ?? 0) == 0
+                                                                    && t.DontLift == "Yes");
 
             if (record == null)
             {
