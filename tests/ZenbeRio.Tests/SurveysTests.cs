@@ -118,7 +118,10 @@ public class SurveysTests(AppFactory app)
 
         var shortPanel = await AddLineAsync(c, "?ContainerNo=" + box, new() { ["ContainerNo"] = box, ["InPassId"] = inPassId.ToString() }, panel: "3");
 
-        Assert.Contains("Invalid Location", await shortPanel.Content.ReadAsStringAsync());
+        var refused = await shortPanel.Content.ReadAsStringAsync();
+        Assert.Contains("Invalid Location", refused);
+        Assert.Contains("Line " + box, refused);
+        Assert.Contains("Add damage line", refused);
         Assert.Equal(0, await DbAsync(db => db.SurveyItems.CountAsync(s => s.ContainerNo == box)));
         Assert.Contains("Container not found or not available in stock.", await c.GetStringAsync(Entry + "?ContainerNo=" + NewBox()));
     }
@@ -207,6 +210,44 @@ public class SurveysTests(AppFactory app)
         Assert.Contains(est.EstimateNo, await c.GetStringAsync("/Transactions/EstimatePrepare/Index"));
         await AppFactory.PostFormAsync(c, "/Transactions/EstimatePrepare/Index?handler=Delete&id=" + est.EstimateId, new(), "/Transactions/EstimatePrepare/Index");
         Assert.False(await DbAsync(db => db.Estimates.AnyAsync(e => e.EstimateId == est.EstimateId)));
+    }
+
+    [Fact]
+    public async Task SurveyPrint_of_a_box_whose_gate_in_pass_is_missing_answers_with_a_message()
+    {
+        var c = await app.SignInAsync();
+        var box = NewBox();
+        await DbAsync(db => { db.InTrans.Add(new InTran { ContainerNo = box }); return db.SaveChangesAsync(); });
+
+        var print = await c.GetAsync("/Transactions/SurveyUpdate/Print?ContainerNo=" + box);
+
+        Assert.Equal(HttpStatusCode.OK, print.StatusCode);
+        Assert.Equal("Inward record missing", await print.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Estimate_left_without_lines_is_filled_from_the_survey_lines_once()
+    {
+        var c = await app.SignInAsync();
+        var box = NewBox();
+        var inPassId = await GateInAsync(box);
+        await AddLineAsync(c, "?ContainerNo=" + box, new() { ["ContainerNo"] = box, ["InPassId"] = inPassId.ToString() });
+        var estimateId = await DbAsync(async db =>
+        {
+            var e = new Estimate { ContainerNo = box, InPassId = inPassId, EstimateNo = "E" + box[4..], EstimateDate = DateTime.Now, Status = "Draft" };
+            db.Estimates.Add(e);
+            await db.SaveChangesAsync();
+            return e.EstimateId;
+        });
+        var url = $"/Transactions/EstimatePrepare/Create?containerNo={box}&inPassId={inPassId}";
+
+        var first = await c.GetAsync(url);
+        var again = await c.GetAsync(url);
+
+        Assert.Equal((HttpStatusCode.OK, HttpStatusCode.OK), (first.StatusCode, again.StatusCode));
+        Assert.Contains("LB03", await again.Content.ReadAsStringAsync());
+        var estimates = await DbAsync(db => db.Estimates.Where(e => e.ContainerNo == box).Select(e => new { e.EstimateId, Lines = e.EstimateItems.Count }).ToListAsync());
+        Assert.Equal(new[] { new { EstimateId = estimateId, Lines = 1 } }, estimates);
     }
 
     [Fact]
