@@ -198,13 +198,8 @@ namespace ZenbeRio.Pages.Transactions.SurveyUpdate
             {
                 ErrorMessage = "Invalid Location";
                 // The header and survey lines must be reloaded on this path because the post does
-                // not carry them.
-                if (SurveyId.HasValue)
-                    PreSurveyHeader = await _context.SurveyHeaders.Include(x => x.SizeType).FirstOrDefaultAsync(x => x.SurveyId == SurveyId.Value);
-                else
-                    InwardHeader = await _context.Inwards.Include(i => i.Liner).Include(i => i.Customer).Include(i => i.Movement).FirstOrDefaultAsync(i => i.InPassId == InPassId);
-                await LoadSurveyItems();
-                return Page();
+                // not carry them; the page's own load does both.
+                return await OnGet();
             }
 
             // Serial numbers are scoped to the draft survey when SurveyId is set, otherwise to the
