@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Http;
 
-namespace VehiclePark.Pages.Account
+namespace ZenbeRio.Pages.Account
 {
     public class LogOutModel : PageModel
     {
