@@ -15,8 +15,8 @@ namespace ZenbeRio.Migrations
     {
         /// <summary>
         /// Adds pre-inward survey headers. A survey item may now belong to a header (SurveyId) and
-        /// may have no gate-in pass yet (InPassId nullable). The reverse of Down in the Designer
-        /// file.
+        /// may have no gate-in pass yet (InPassId nullable). The reverse of Down in
+        /// AddPreInwardSurvey.Down.cs.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
