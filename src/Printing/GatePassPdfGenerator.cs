@@ -4,7 +4,6 @@ using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
 using ZenbeRio.Data;
 using ZenbeRio.Data.Tables;
-using ZenbeRio.Pages.Reports.Receipts;
 
 namespace ZenbeRio.Printing
 {

@@ -1,7 +1,6 @@
 using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
-using ZenbeRio.Pages.Reports.Receipts;
 using System;
 
 namespace ZenbeRio.Printing

@@ -1,6 +1,6 @@
 using ZenbeRio.Data.Tables;
 
-namespace ZenbeRio.Pages.Reports.Receipts
+namespace ZenbeRio.Printing
 {
     /// <summary>What ReceiptPdf prints: the receipt row with its depot, customer and the pass's containers.</summary>
     public class ReceiptPrintModel
