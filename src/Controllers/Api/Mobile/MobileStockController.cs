@@ -146,7 +146,7 @@ namespace ZenbeRio.Controllers.Api.Mobile
 
             // Estimate for this container on this InPass, if the cost step was done.
             var estimate = await _context.Estimates.AsNoTracking()
-                .Where(e => (int?)e.InPassId == container.InPassId && e.ContainerNo == cn)
+                .Where(e => e.InPassId == container.InPassId && e.ContainerNo == cn)
                 .Select(e => new
                 {
                     e.EstimateId,

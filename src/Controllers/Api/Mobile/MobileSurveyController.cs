@@ -288,11 +288,11 @@ public class MobileSurveyController : ControllerBase
             .AsNoTracking()
             .Where(c => c.ContainerNo == cn && (c.OutPassId ?? 0) == 0)
             .OrderByDescending(c => c.InPassId)
-            .Select(c => (int?)c.InPassId)
+            .Select(c => c.InPassId)
             .FirstOrDefaultAsync();
 
-        // The nullable cast lets "no row" come back as null instead of 0. Both cases are treated
-        // as not in stock.
+        // InPassId is nullable, so "no row" comes back as null instead of 0. Both cases are
+        // treated as not in stock.
         if (inPassId == null || inPassId == 0)
         {
             return NotFound(new
@@ -439,7 +439,7 @@ public class MobileSurveyController : ControllerBase
                 .AsNoTracking()
                 .Where(c => c.ContainerNo == cn && (c.OutPassId ?? 0) == 0)
                 .OrderByDescending(c => c.InPassId)
-                .Select(c => (int?)c.InPassId)
+                .Select(c => c.InPassId)
                 .FirstOrDefaultAsync();
         }
 
