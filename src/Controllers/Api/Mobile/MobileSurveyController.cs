@@ -305,7 +305,7 @@ public class MobileSurveyController : ControllerBase
         // Names are looked up with subqueries instead of navigations, so an id with no matching
         // code-list row gives a null name rather than dropping the item. Images marked as deleted
         // are left out.
-        var db = _context.SurveyItems
+        var query = _context.SurveyItems
             .Where(s => s.InPassId == inPassId && s.ContainerNo == cn)
             .OrderBy(s => s.SerialNo)
             .Select(s => new
@@ -352,7 +352,7 @@ public class MobileSurveyController : ControllerBase
                     .ToList()
             });
 
-        var rows = await db.ToListAsync();
+        var rows = await query.ToListAsync();
 
         return Ok(new
         {
@@ -415,10 +415,8 @@ public class MobileSurveyController : ControllerBase
         {
             // Only headers in the "Draft" state are matched, so no items can be added to a
             // completed survey.
-            var header = await _context.SurveyHeaders
+            draftHeader = await _context.SurveyHeaders
                 .FirstOrDefaultAsync(x => x.SurveyId == request.SurveyId && x.Status == "Draft");
-
-            draftHeader = header;
 
             // A header that exists but belongs to another container gets the same not-found reply
             // as a missing header. This keeps an item from being filed under the wrong container.
@@ -625,13 +623,13 @@ public class MobileSurveyController : ControllerBase
     /// </summary>
     private async Task<string> DefaultDepotNameAsync()
     {
-        var dep = await _context.ContainerDepots
+        var depotName = await _context.ContainerDepots
             .AsNoTracking()
             .OrderBy(d => d.DisplayName ?? d.DepotName)
             .Select(d => d.DepotName)
             .FirstOrDefaultAsync();
 
-        var name = dep ?? DefaultDepotFolderName;
+        var name = depotName ?? DefaultDepotFolderName;
         // Only letters and digits are kept, so the name is safe as one path segment. Example:
         // "Main Yard-1" becomes "MainYard1". If no depot row exists the default folder name is
         // used.
