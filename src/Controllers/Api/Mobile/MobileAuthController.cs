@@ -94,8 +94,8 @@ namespace ZenbeRio.Controllers.Api.Mobile
             var user = HttpContext.Items["MobileUser"] as User;
             if (user != null)
             {
-                var u = await _context.Users.FirstOrDefaultAsync(u => u.UserId == user.UserId);
-                if (u != null) { u.MobileToken = null; u.MobileTokenExpiry = null; await _context.SaveChangesAsync(); }
+                var trackedUser = await _context.Users.FirstOrDefaultAsync(u => u.UserId == user.UserId);
+                if (trackedUser != null) { trackedUser.MobileToken = null; trackedUser.MobileTokenExpiry = null; await _context.SaveChangesAsync(); }
             }
             return Ok(new { success = true });
         }
