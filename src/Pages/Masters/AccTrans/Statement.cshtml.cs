@@ -10,10 +10,10 @@ using System.Threading.Tasks;
 
 namespace ZenbeRio.Pages.Masters.AccTrans
 {
-	public class StatementViewModel : PageModel
+	public class StatementModel : PageModel
 	{
 		private readonly ZenbeRioDbContext _context;
-		public StatementViewModel(ZenbeRioDbContext context)
+		public StatementModel(ZenbeRioDbContext context)
 		{
 			_context = context;
 			PageNumber = 1; PageSize = 20;
