@@ -9,14 +9,14 @@ namespace ZenbeRio.Pages
     /// Fills the dashboard counters, the top liners by stock and the latest ten moves, for one
     /// depot or, when no depot id is found, for all.
     /// </summary>
-    public class DashboardModel : PageModel
+    public class HomeModel : PageModel
     {
         private readonly ZenbeRioDbContext _context;
 
         /// <summary>
         /// Non-null defaults let the page render before OnGetAsync fills the values.
         /// </summary>
-        public DashboardModel(ZenbeRioDbContext context)
+        public HomeModel(ZenbeRioDbContext context)
         {
             _context = context;
             DepotName = "All Depots";
