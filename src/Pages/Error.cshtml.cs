@@ -6,16 +6,6 @@ using Microsoft.Extensions.Logging;
 namespace ZenbeRio.Pages
 {
     /// <summary>
-    /// Page model for the access-denied view. It loads no data.
-    /// </summary>
-    public class AccessDeniedModel : PageModel
-    {
-        public void OnGet()
-        {
-        }
-    }
-
-    /// <summary>
     /// Error responses are never cached. Antiforgery is skipped so that failed POST requests can
     /// still show this page.
     /// </summary>
