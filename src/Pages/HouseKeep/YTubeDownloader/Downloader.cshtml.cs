@@ -92,11 +92,11 @@ namespace ZenbeRio.Pages.HouseKeep.YTubeDownloader
                 File.Delete(path);
         }
     }
-    public class YouTubeService
+    public class YouTubeVideoDownloader
     {
         private readonly YoutubeClient _youtube;
 
-        public YouTubeService()
+        public YouTubeVideoDownloader()
         {
             _youtube = new YoutubeClient();
         }

@@ -13,7 +13,7 @@ namespace ZenbeRio.Pages.HouseKeep.YTubeDownloader
         {
             try
             {
-                var filePath = await new YouTubeService().DownloadVideoAsync(url, Directory.CreateTempSubdirectory().FullName, name);
+                var filePath = await new YouTubeVideoDownloader().DownloadVideoAsync(url, Directory.CreateTempSubdirectory().FullName, name);
                 // The script reads the name from a plain filename= parameter.
                 Response.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment") { FileName = Path.GetFileName(filePath) }.ToString();
                 return File(new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose), "video/mp4");
