@@ -201,8 +201,7 @@ namespace ZenbeRio.Pages.Services
 
             // This is the DbSet itself. RemoveRange enumerates it, so all rows are loaded into
             // memory and marked for deletion one by one.
-            var Locations = _context.Locations;
-            _context.Locations.RemoveRange(Locations);
+            _context.Locations.RemoveRange(_context.Locations);
 
             await _context.SaveChangesAsync();
             await LoadLocationCodesAsync();
@@ -216,8 +215,7 @@ namespace ZenbeRio.Pages.Services
         public async Task ReloadComponentsAsync()
         {
 
-            var components = _context.Components;
-            _context.Components.RemoveRange(components);
+            _context.Components.RemoveRange(_context.Components);
 
             await _context.SaveChangesAsync();
             await LoadComponentsAsync();
@@ -231,8 +229,7 @@ namespace ZenbeRio.Pages.Services
         public async Task ReloadDamageCodesAsync()
         {
 
-            var DamageCodes = _context.Damages;
-            _context.Damages.RemoveRange(DamageCodes);
+            _context.Damages.RemoveRange(_context.Damages);
 
             await _context.SaveChangesAsync();
             await LoadDamageCodesAsync();
@@ -245,8 +242,7 @@ namespace ZenbeRio.Pages.Services
         /// </summary>
         public async Task ReloadRepairCodesAsync()
         {
-            var repairs = _context.Repairs;
-            _context.Repairs.RemoveRange(repairs);
+            _context.Repairs.RemoveRange(_context.Repairs);
             await _context.SaveChangesAsync();
             await LoadRepairCodesAsync();
             await _context.SaveChangesAsync();
