@@ -93,26 +93,26 @@ namespace ZenbeRio.Pages.Masters.Liners
                 return Page();
             }
 
-            var d = await _context.Liners.FindAsync(Liner.LineId);
-            if (d == null)
+            var liner = await _context.Liners.FindAsync(Liner.LineId);
+            if (liner == null)
             {
                 if (Liner.LineId != 0) return NotFound();
-                _context.Liners.Add(d = new Data.Tables.Liner { UserCreated = HttpContext.Session.GetString("UserName"), UserCreatedOn = DateTime.Now });
+                _context.Liners.Add(liner = new Data.Tables.Liner { UserCreated = HttpContext.Session.GetString("UserName"), UserCreatedOn = DateTime.Now });
             }
 
-            d.LineName = Liner.LineName;
-            d.AuthorId = Liner.AuthorId;
-            d.SealPreFix = Liner.SealPreFix;
-            d.SealSuffix = Liner.SealSuffix;
-            d.ContactPerson = Liner.ContactPerson;
-            d.ContactNo = Liner.ContactNo;
-            d.EmailId = Liner.EmailId;
-            d.IsoCheck = Liner.IsoCheck;
-            d.Rate20 = Liner.Rate20;
-            d.Rate40 = Liner.Rate40;
-            d.ManHourRate = Liner.ManHourRate;
-            d.UserModified = HttpContext.Session.GetString("UserName");
-            d.UserModifiedOn = DateTime.Now;
+            liner.LineName = Liner.LineName;
+            liner.AuthorId = Liner.AuthorId;
+            liner.SealPreFix = Liner.SealPreFix;
+            liner.SealSuffix = Liner.SealSuffix;
+            liner.ContactPerson = Liner.ContactPerson;
+            liner.ContactNo = Liner.ContactNo;
+            liner.EmailId = Liner.EmailId;
+            liner.IsoCheck = Liner.IsoCheck;
+            liner.Rate20 = Liner.Rate20;
+            liner.Rate40 = Liner.Rate40;
+            liner.ManHourRate = Liner.ManHourRate;
+            liner.UserModified = HttpContext.Session.GetString("UserName");
+            liner.UserModifiedOn = DateTime.Now;
             await _context.SaveChangesAsync();
 
             TempData["Success"] = "Liner Information Updated successfully.";
