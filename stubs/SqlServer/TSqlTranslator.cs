@@ -241,8 +241,7 @@ public sealed class TSqlTranslator
 
         public List<Stmt> ParseAll()
         {
-            var list = ParseList(() => false);
-            return list;
+            return ParseList(() => false);
         }
 
         private List<Stmt> ParseList(Func<bool> stop)
@@ -766,8 +765,7 @@ public sealed class TSqlTranslator
         // OUTPUT parameters are passed in like the others; their values are not returned.
         sb.Append(string.Join(", ", ps.Select(p => "IN " + p.LocalName + " " + p.MariaDbType)));
         sb.Append(")\n").Append(ProcLabel).Append(": BEGIN\n").Append(body).Append("\nEND");
-        var definition = cp.Definition;
-        return new CreateProcedureAction(cp.Name, cp.OrAlter, ps, sb.ToString(), definition);
+        return new CreateProcedureAction(cp.Name, cp.OrAlter, ps, sb.ToString(), cp.Definition);
     }
 
     /// <summary>Renders statements for a compound context (procedure body, BEGIN NOT ATOMIC).</summary>
