@@ -10,11 +10,11 @@ namespace ZenbeRio.Pages.ContHistory
     /// 功能描述：
     /// 顯示特定進場單 (InPass) 的所有對應 SurveyItem。
     /// </summary>
-    public class ViewModel : PageModel
+    public class ContainerInspectionModel : PageModel
     {
         private readonly ZenbeRioDbContext _context;
 
-        public ViewModel(ZenbeRioDbContext context)
+        public ContainerInspectionModel(ZenbeRioDbContext context)
         {
             _context = context;
             // Starts as an empty list, so the page never finds SurveyList null.
