@@ -9,11 +9,11 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
     /// <summary>
     /// Searchable, paged list of shipping lines, ordered by name.
     /// </summary>
-    public class IndexModel : PageModel
+    public class ManageLinesModel : PageModel
     {
         private readonly ZenbeRioDbContext _context;
 
-        public IndexModel(ZenbeRioDbContext context)
+        public ManageLinesModel(ZenbeRioDbContext context)
         {
             _context = context;
         }
