@@ -10,7 +10,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace ZenbeRio.Pages.Reports.Boxin
+namespace ZenbeRio.Pages.Reports.BoxIn
 {
     /// <summary>
     /// Summary of 20ft and 40ft boxes received per shipping line in a date range; rows are loaded
