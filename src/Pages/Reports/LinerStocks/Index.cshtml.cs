@@ -20,12 +20,12 @@ namespace ZenbeRio.Pages.Reports.LinerStocks
         {
             _config = config;
             _context = context;
-            SummaryList = new List<LineStockSumm>();
+            SummaryList = new List<LinerStockSummary>();
             PageIndex = 1;
             PageSize = 10;
         }
 
-        public List<LineStockSumm> SummaryList { get; set; }
+        public List<LinerStockSummary> SummaryList { get; set; }
 
         [BindProperty(SupportsGet = true)]
         public string? SearchLiner { get; set; }
@@ -54,12 +54,12 @@ namespace ZenbeRio.Pages.Reports.LinerStocks
             await con.OpenAsync();
             using var reader = await cmd.ExecuteReaderAsync();
 
-            var allRows = new List<LineStockSumm>();
+            var allRows = new List<LinerStockSummary>();
             while (await reader.ReadAsync())
             {
                 // Columns are read by position, so the procedure must keep returning Index,
                 // LineId, name and the three counts in this order, with only the name nullable.
-                allRows.Add(new LineStockSumm
+                allRows.Add(new LinerStockSummary
                 {
                     Index = reader.GetInt32(0),
                     LineId = reader.GetInt32(1),
@@ -149,7 +149,7 @@ namespace ZenbeRio.Pages.Reports.LinerStocks
         /// Set only by the export handler; null means normal paging by PageSize.
         /// </summary>
         private int? pageSizeOverride = null;
-        public class LineStockSumm
+        public class LinerStockSummary
         {
             public int Index { get; set; }
             public int LineId { get; set; }
