@@ -125,8 +125,8 @@ namespace ZenbeRio.Pages.Reports.BoxIn
             cmd.Parameters.AddWithValue("@ContainerNo", string.IsNullOrWhiteSpace(SearchContainerNo) ? (object)DBNull.Value : SearchContainerNo);
 
             await con.OpenAsync();
-            var obj = await cmd.ExecuteScalarAsync();
-            return Convert.ToInt32(obj);
+            var result = await cmd.ExecuteScalarAsync();
+            return Convert.ToInt32(result);
         }
 
 
