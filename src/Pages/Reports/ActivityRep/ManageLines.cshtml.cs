@@ -60,20 +60,18 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
             }
 
             //Total Count
-            int total = await query.CountAsync();
-            TotalRecords = total;
+            TotalRecords = await query.CountAsync();
 
             // TotalPages depends on TotalRecords, so the total must be set before clamping; an
             // out-of-range page falls to the last page, and with no rows to page 1.
             PageNumber = Math.Clamp(PageNumber, 1, Math.Max(1, TotalPages));
 
 
-            List<Liner> lists = await query
+            Liners = await query
                 .OrderBy(l => l.LineName)
                 .Skip((PageNumber - 1) * PageSize)
                 .Take(PageSize)
                 .ToListAsync();
-            Liners = lists;
         }
     }
 }
