@@ -346,12 +346,10 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
         {
             if (!lineId.HasValue) return null;
 
-            var lineName = await _context.Liners
+            return await _context.Liners
                 .Where(l => l.LineId == lineId)
                 .Select(l => l.LineName)
                 .FirstOrDefaultAsync();
-
-            return lineName;
         }
         /// <summary>
         /// Builds one workbook with a sheet per report type. Depot comes from session, not the
@@ -371,15 +369,12 @@ namespace ZenbeRio.Pages.Reports.ActivityRep
                 FromDate ??= DateTime.Today.AddDays(-7);
                 ToDate ??= DateTime.Now;
 
-                int depotId =
+                DepotId =
                     HttpContext.Session.GetInt32("DepotId") ?? 0;
-                DepotId=depotId;
-                string depotName =
+                DepotName =
                     HttpContext.Session.GetString("DepotName") ?? "Depot";
-               DepotName = depotName;
-                var lineName =
+                LineName =
               await GetLineName(LineId);
-                LineName = lineName;
 
                 foreach (var rpt in reportTypes)
                 {
