@@ -508,15 +508,15 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                 }
 
                 // CONTAINER STATUS
-                foreach (var obj in inTrans)
+                foreach (var inTran in inTrans)
                 {
                     // Each saved container gets one status row with BoxStatus "GI", keyed by its
                     // InTranId from the first save.
                     _context.ContStatuses.Add(new ContStatus
                     {
-                        InTranId = obj.InTranId,
-                        InPassId = obj.InPassId  ?? 0,
-                        ContainerNo = obj.ContainerNo,
+                        InTranId = inTran.InTranId,
+                        InPassId = inTran.InPassId  ?? 0,
+                        ContainerNo = inTran.ContainerNo,
                         BoxStatus = "GI",
                         StatusDate = DateTime.Now,
                         UserCreated = HttpContext.Session.GetString("UserName"),
@@ -616,7 +616,7 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
 
                         // The timestamp is taken per container, so rows in one pass can carry
                         // different values.
-                        string diteTime =
+                        string dateTime =
                             DateTime.Now.ToString("yyMMddHHmmss");
                         // 👉 ALWAYS FROM V_Inwards VIEW
 
@@ -641,7 +641,7 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                             string data = EdiBuilder.BuildCodecoInward(
                                 viewRow,
                                 linerEdiSetup,
-                                diteTime);
+                                dateTime);
 
                             _context.EdiQueues.Add(new EdiQueue
                             {
