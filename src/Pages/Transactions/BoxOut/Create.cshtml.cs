@@ -446,15 +446,15 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 				}
 
 				// Close the latest open, non-cancelled gate token of this vehicle against this outward.
-				var booking = await _context.BoxTokens.Where(x => x.VehicleNo == Entry.VehicleNo && x.OutPassNo == null && x.IsCancelled == false).OrderByDescending(x => x.EntryOn).FirstOrDefaultAsync();
+				var boxToken = await _context.BoxTokens.Where(x => x.VehicleNo == Entry.VehicleNo && x.OutPassNo == null && x.IsCancelled == false).OrderByDescending(x => x.EntryOn).FirstOrDefaultAsync();
 
-				if (booking != null)
+				if (boxToken != null)
 				{
-					booking.OutPassNo = newOutPassId.ToString();
-					booking.OutPassOn = Entry.OutPassDateTime;
-					booking.Status = "COMPLETED";
-					booking.UserModified = HttpContext.Session.GetString("UserName");
-					booking.UserModifiedOn = DateTime.Now;
+					boxToken.OutPassNo = newOutPassId.ToString();
+					boxToken.OutPassOn = Entry.OutPassDateTime;
+					boxToken.Status = "COMPLETED";
+					boxToken.UserModified = HttpContext.Session.GetString("UserName");
+					boxToken.UserModifiedOn = DateTime.Now;
 				}
 
 				// Receipt (CASH/UPI): charged per container at the liner's LiftOn for its outward size
