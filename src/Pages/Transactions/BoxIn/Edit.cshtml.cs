@@ -98,7 +98,7 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                 LineId = (int)inward.LineId,
                 CustId = (int)inward.CustId,
                 ShipperId = (int)inward.ShipperId,
-                MoveId = (int)inward.MoveId,
+                MoveId = inward.MoveId,
                 PlaceId = (int)inward.PlaceId,
 
                 VesselId = inward.VesselId,

@@ -354,12 +354,10 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 					var inTranId = containerToInTranId[item.ContainerNo];
 
 					// UPDLOCK/ROWLOCK makes this SELECT itself the lock-acquiring read, not a check-then-act gap
-					var locked = await _context.InTrans
+					var inTran = await _context.InTrans
 						.FromSqlInterpolated($@"SELECT * FROM InTrans WITH (UPDLOCK, ROWLOCK)
                             WHERE InTranId = {inTranId}")
 						.SingleOrDefaultAsync();
-
-					var inTran = locked;
 
 					if (inTran == null || (inTran.OutPassId != null && inTran.OutPassId != 0))
 					{
@@ -371,7 +369,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 
 					// Authoritative payload/CBM: PayLoad = Gross - Tare and
 					// Cbm straight from the yard's InTran row, overriding any user-typed value.
-					item.PayLoad = ((double)(inTran.GrossWt ?? 0)) - ((double)(inTran.TareWt ?? 0));
+					item.PayLoad = (inTran.GrossWt ?? 0) - (inTran.TareWt ?? 0);
 					// Fallback when gross minus tare is zero or negative, for example when both
 					// weights are missing.
 					if (item.PayLoad <= 0) item.PayLoad = 25000;
@@ -645,7 +643,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 							new EdiQueue
 							{
 								OutPassId =
-									(long)newOutPassId,
+									newOutPassId,
 
 								ContainerNo = cNo,
 

@@ -393,7 +393,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut {
                     ROff = roff,
                     NettAmt = netAmt,
                     InPassId = 0,
-                    OutPassId = (int)outward.OutPassId,
+                    OutPassId = outward.OutPassId,
                 });
             }
 
