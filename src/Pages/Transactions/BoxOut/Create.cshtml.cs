@@ -469,14 +469,14 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 					// is given.
 					decimal assValue = (in20 * tariff.LiftOn20) + (in40 * tariff.LiftOn40);
 
-					var custState = HttpContext.Session.GetString("State") ?? "";
+					var depotState = HttpContext.Session.GetString("State") ?? "";
 
-					string custBusinessState = await _context.Customers.Where(c => c.CustId == Entry.CustId).Select(c => c.State).FirstOrDefaultAsync() ?? "";
+					string customerState = await _context.Customers.Where(c => c.CustId == Entry.CustId).Select(c => c.State).FirstOrDefaultAsync() ?? "";
 
 					// The sale counts as intra-state only when the session state is set and equals
 					// the customer's state, ignoring case and surrounding spaces. Otherwise IGST
 					// applies.
-					bool intra = !string.IsNullOrWhiteSpace(custState) && custState.Trim().Equals(custBusinessState.Trim(), StringComparison.OrdinalIgnoreCase);
+					bool intra = !string.IsNullOrWhiteSpace(depotState) && depotState.Trim().Equals(customerState.Trim(), StringComparison.OrdinalIgnoreCase);
 					decimal cgstPer = intra ? 9 : 0;
 					decimal sgstPer = intra ? 9 : 0;
 					decimal igstPer = intra ? 0 : 18;
