@@ -140,9 +140,9 @@ namespace ZenbeRio.Pages.Transactions.BoxOut {
             Entry.LineId = outward.LineId;
             Entry.OutPassDateTime = Entry.OutPassDate ?? outward.OutPassDate;
 
-            var customer = await _context.Customers.AnyAsync(c => c.CustId == Entry.CustId);
+            var customerExists = await _context.Customers.AnyAsync(c => c.CustId == Entry.CustId);
 
-            if (!customer) {
+            if (!customerExists) {
                 // This error stops the save at the ModelState check below, but the remaining
                 // checks still run so that all errors are shown together.
                 ModelState.AddModelError("Entry.CustId", "Invalid Customer selected.");
@@ -209,7 +209,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut {
             // Counts are taken from the stored container rows of this pass, not from the posted
             // rows. An InLength containing "20" is checked first. A row whose InLength contains
             // neither "20" nor "40", or is null, adds no charge.
-            var sizeType = await _context.OutTrans
+            var inLengths = await _context.OutTrans
             .Join(_context.SizeAndTypes,
             item => item.SizeTypeId,
             size => size.SizetypeId,
@@ -217,10 +217,10 @@ namespace ZenbeRio.Pages.Transactions.BoxOut {
             .Where(h => h.item.OutPassId == outward.OutPassId)
             .Select(h => h.size.InLength).ToListAsync();
 
-            foreach (var j in sizeType) {
-                if (j?.Contains("20") == true) {
+            foreach (var inLength in inLengths) {
+                if (inLength?.Contains("20") == true) {
                     totalTwenty++;
-                } else if (j?.Contains("40") == true) {
+                } else if (inLength?.Contains("40") == true) {
                     totalForty++;
                 }
             }
