@@ -13,12 +13,12 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
         /// <summary>
         /// Defaults apply when the query string omits them: today, first page, ten rows.
         /// </summary>
-        public IndexModel(ZenbeRioDbContext context) { _context = context; SelectedDate = DateTime.Today; PageNumber=1; PageSize=10; PageData=new InwardIndexPageModel(); }
+        public IndexModel(ZenbeRioDbContext context) { _context = context; SelectedDate = DateTime.Today; PageNumber=1; PageSize=10; PageData=new InwardIndexPageData(); }
         [BindProperty(SupportsGet=true)] public string? SearchTerm { get; set; }
         [BindProperty(SupportsGet=true)] public DateTime SelectedDate { get; set; }
         [BindProperty(SupportsGet=true)] public int PageNumber { get; set; }
         [BindProperty(SupportsGet=true)] public int PageSize { get; set; }
-        public InwardIndexPageModel PageData { get; set; }
+        public InwardIndexPageData PageData { get; set; }
         /// <summary>
         /// Reads the role from session each time; a missing value compares unequal, so the user is
         /// not an administrator.
@@ -79,14 +79,14 @@ namespace ZenbeRio.Pages.Transactions.BoxIn
                 Grade = x.tran?.Grade ?? string.Empty,
                 ReceiptId = x.ReceiptNo
             }).ToList();
-            PageData = new InwardIndexPageModel { Records = records, TotalRecords = totalRecords, PageSize = PageSize, CurrentPage = PageNumber };
+            PageData = new InwardIndexPageData { Records = records, TotalRecords = totalRecords, PageSize = PageSize, CurrentPage = PageNumber };
             return Page();
         }
         /// <summary>
         /// TotalPages is at least 1 even with no records, e.g. 0 records gives 1 page, 21 records
         /// at size 10 gives 3.
         /// </summary>
-        public class InwardIndexPageModel { public List<InwardIndexViewModel> Records { get; set; } = new(); public int TotalRecords { get; set; } public int PageSize { get; set; } = 10; public int CurrentPage { get; set; } = 1; public int TotalPages => Math.Max(1, (int)Math.Ceiling((double)TotalRecords / PageSize)); }
+        public class InwardIndexPageData { public List<InwardIndexViewModel> Records { get; set; } = new(); public int TotalRecords { get; set; } public int PageSize { get; set; } = 10; public int CurrentPage { get; set; } = 1; public int TotalPages => Math.Max(1, (int)Math.Ceiling((double)TotalRecords / PageSize)); }
     }
     public class InwardContainerTableModel : PageModel { }
     public class InwardContainerTableEditModel : PageModel { public void OnGet() { } }

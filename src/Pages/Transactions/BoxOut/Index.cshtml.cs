@@ -19,7 +19,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
             PageSize = 10;
             SortColumn = "OutPassDate";
             SortDirection = "desc";
-            PageData = new OutwardIndexPageModel();
+            PageData = new OutwardIndexPageData();
         }
 
         [BindProperty(SupportsGet = true)]
@@ -41,7 +41,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
         [BindProperty(SupportsGet = true)]
         public string SortDirection { get; set; }
 
-        public OutwardIndexPageModel PageData { get; set; }
+        public OutwardIndexPageData PageData { get; set; }
 
         /// <summary>
         /// Read from session on each access; any role value other than "Admin", in any letter case,
@@ -159,7 +159,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
             }).ToList();
         }
 
-        public class OutwardIndexPageModel
+        public class OutwardIndexPageData
         {
             public List<OutwardIndexViewModel> Records { get; set; } = new();
             public int TotalRecords { get; set; }
