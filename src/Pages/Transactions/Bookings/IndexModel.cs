@@ -92,13 +92,13 @@ namespace ZenbeRio.Pages.Transactions.Bookings
             if (booking == null)
                 return RedirectToPage();
 
-            var dispatchedContainers = _context.InTrans.Any(c =>
+            var hasDispatchedContainers = _context.InTrans.Any(c =>
                 c.BookingId == id &&
                 c.OutPassId != null &&
                 c.OutPassId != 0
             );
 
-            if (dispatchedContainers)
+            if (hasDispatchedContainers)
             {
                 TempData["Error"] = "This booking has dispatched containers and cannot be deleted.";
                 return RedirectToPage(new { PageNumber = PageNumber });
