@@ -354,12 +354,10 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 					var inTranId = containerToInTranId[item.ContainerNo];
 
 					// UPDLOCK/ROWLOCK makes this SELECT itself the lock-acquiring read, not a check-then-act gap
-					var locked = await _context.InTrans
+					var inTran = await _context.InTrans
 						.FromSqlInterpolated($@"SELECT * FROM InTrans WITH (UPDLOCK, ROWLOCK)
                             WHERE InTranId = {inTranId}")
 						.SingleOrDefaultAsync();
-
-					var inTran = locked;
 
 					if (inTran == null || (inTran.OutPassId != null && inTran.OutPassId != 0))
 					{
@@ -371,7 +369,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 
 					// Authoritative payload/CBM: PayLoad = Gross - Tare and
 					// Cbm straight from the yard's InTran row, overriding any user-typed value.
-					item.PayLoad = ((double)(inTran.GrossWt ?? 0)) - ((double)(inTran.TareWt ?? 0));
+					item.PayLoad = (inTran.GrossWt ?? 0) - (inTran.TareWt ?? 0);
 					// Fallback when gross minus tare is zero or negative, for example when both
 					// weights are missing.
 					if (item.PayLoad <= 0) item.PayLoad = 25000;
@@ -446,15 +444,15 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 				}
 
 				// Close the latest open, non-cancelled gate token of this vehicle against this outward.
-				var booking = await _context.BoxTokens.Where(x => x.VehicleNo == Entry.VehicleNo && x.OutPassNo == null && x.IsCancelled == false).OrderByDescending(x => x.EntryOn).FirstOrDefaultAsync();
+				var boxToken = await _context.BoxTokens.Where(x => x.VehicleNo == Entry.VehicleNo && x.OutPassNo == null && x.IsCancelled == false).OrderByDescending(x => x.EntryOn).FirstOrDefaultAsync();
 
-				if (booking != null)
+				if (boxToken != null)
 				{
-					booking.OutPassNo = newOutPassId.ToString();
-					booking.OutPassOn = Entry.OutPassDateTime;
-					booking.Status = "COMPLETED";
-					booking.UserModified = HttpContext.Session.GetString("UserName");
-					booking.UserModifiedOn = DateTime.Now;
+					boxToken.OutPassNo = newOutPassId.ToString();
+					boxToken.OutPassOn = Entry.OutPassDateTime;
+					boxToken.Status = "COMPLETED";
+					boxToken.UserModified = HttpContext.Session.GetString("UserName");
+					boxToken.UserModifiedOn = DateTime.Now;
 				}
 
 				// Receipt (CASH/UPI): charged per container at the liner's LiftOn for its outward size
@@ -471,14 +469,14 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 					// is given.
 					decimal assValue = (in20 * tariff.LiftOn20) + (in40 * tariff.LiftOn40);
 
-					var custState = HttpContext.Session.GetString("State") ?? "";
+					var depotState = HttpContext.Session.GetString("State") ?? "";
 
-					string custBusinessState = await _context.Customers.Where(c => c.CustId == Entry.CustId).Select(c => c.State).FirstOrDefaultAsync() ?? "";
+					string customerState = await _context.Customers.Where(c => c.CustId == Entry.CustId).Select(c => c.State).FirstOrDefaultAsync() ?? "";
 
 					// The sale counts as intra-state only when the session state is set and equals
 					// the customer's state, ignoring case and surrounding spaces. Otherwise IGST
 					// applies.
-					bool intra = !string.IsNullOrWhiteSpace(custState) && custState.Trim().Equals(custBusinessState.Trim(), StringComparison.OrdinalIgnoreCase);
+					bool intra = !string.IsNullOrWhiteSpace(depotState) && depotState.Trim().Equals(customerState.Trim(), StringComparison.OrdinalIgnoreCase);
 					decimal cgstPer = intra ? 9 : 0;
 					decimal sgstPer = intra ? 9 : 0;
 					decimal igstPer = intra ? 0 : 18;
@@ -645,7 +643,7 @@ namespace ZenbeRio.Pages.Transactions.BoxOut
 							new EdiQueue
 							{
 								OutPassId =
-									(long)newOutPassId,
+									newOutPassId,
 
 								ContainerNo = cNo,
 
