@@ -166,12 +166,12 @@ private string StoredContainerNo
             }
             return string.Empty;
         }
-        else if (cell.DataType == null && double.TryParse(value, out var num))
+        else if (cell.DataType == null && double.TryParse(value, out var oaDate))
         {
             // ✅ This is how Excel usually represents datetimes
             try
             {
-                var dt = DateTime.FromOADate(num);
+                var dt = DateTime.FromOADate(oaDate);
                 if (dt.Year >= 1900 && dt.Year <= 2100)
                 {
                     return dt.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
