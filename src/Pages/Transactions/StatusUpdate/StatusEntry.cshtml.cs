@@ -386,12 +386,11 @@ public async Task<IActionResult> OnPostDeleteStatusAsync(int contStatusId)
             inPassIdToLoad = passId;
             StoredInPassId = passId; // save in session
 
-            var list = await _context.InTrans
+            ContainerList = await _context.InTrans
                 .Where(t => t.InPassId == inPassIdToLoad)
                 .Select(t => t.ContainerNo)
                 .ToListAsync();
 
-            ContainerList = list;
             if (ContainerList.Count == 1)
             {
                 ContainerNo = ContainerList.First();
@@ -426,12 +425,10 @@ public async Task<IActionResult> OnPostDeleteStatusAsync(int contStatusId)
         {
             IsValidEntry = true;
 
-            var history = await _context.ContStatuses
+            StatusHistory = await _context.ContStatuses
                 .Where(s => s.InPassId == inPassIdToLoad.Value && s.ContainerNo == ContainerNo)
                 .OrderByDescending(s => s.StatusDate)
                 .ToListAsync();
-
-            StatusHistory = history;
         }
         else
         {
