@@ -439,8 +439,8 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 if (!string.IsNullOrEmpty(lastNo) && lastNo.StartsWith("EST"))
                 {
                     var numPart = lastNo.Replace("EST", "");
-                    if (int.TryParse(numPart, out int num))
-                        nextNo = num + 1;
+                    if (int.TryParse(numPart, out int lastSerial))
+                        nextNo = lastSerial + 1;
                 }
 
                 Estimate.EstimateNo = "EST" + nextNo.ToString("D4");
