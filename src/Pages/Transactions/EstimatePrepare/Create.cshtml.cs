@@ -136,7 +136,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             // =========================
             // ?? Always get liner rate
             // =========================
-            int InPassId = inPassId ?? 0;
+            int passId = inPassId ?? 0;
             // Load Estimate
             if (estimateId != null && estimateId > 0)
             {
@@ -156,7 +156,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             {
                 Estimate = new Estimate
                 {
-                    InPassId = InPassId
+                    InPassId = passId
                 };
             }
 
@@ -204,11 +204,11 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             ContainerNo = (ContainerNo ?? "").Trim().ToUpper();
 
             // ? NO container & NO inpass ? blank page
-            if (string.IsNullOrEmpty(ContainerNo) && InPassId == 0)
+            if (string.IsNullOrEmpty(ContainerNo) && passId == 0)
                 return Page();
 
             // ? inpass required now
-            if (InPassId == 0)
+            if (passId == 0)
                 return Page();
 
             var est2 = await _context.Estimates
@@ -221,7 +221,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                         .ThenInclude(ei => ei.Damage)
                  .Include(e => e.EstimateItems)
                         .ThenInclude(ei => ei.Repair)
-                .FirstOrDefaultAsync(e => e.InPassId == InPassId && e.ContainerNo == ContainerNo);
+                .FirstOrDefaultAsync(e => e.InPassId == passId && e.ContainerNo == ContainerNo);
 
             if (est2 != null)
             {
@@ -235,7 +235,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
                 // Load survey items if no estimate items
                 var surveyItems = await _context.SurveyItems
-                    .Where(s => s.InPassId == InPassId && s.ContainerNo == ContainerNo)
+                    .Where(s => s.InPassId == passId && s.ContainerNo == ContainerNo)
                     .OrderBy(s => s.SerialNo)
                     .ToListAsync();
 
@@ -277,7 +277,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             Estimate = new Estimate
             {
                 ContainerNo = ContainerNo ?? "",
-                InPassId = InPassId,
+                InPassId = passId,
                 LinerId = Estimate.LinerId,
                 EstimateDate = DateTime.Today,
                 EstimateNo = "AUTO"
@@ -288,7 +288,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 .Include(s => s.Component)
                 .Include(s => s.Damage)
                 .Include(s => s.Repair)
-                .Where(s => s.InPassId == InPassId && s.ContainerNo == ContainerNo)
+                .Where(s => s.InPassId == passId && s.ContainerNo == ContainerNo)
                 .OrderBy(s => s.SerialNo)
                 .ToListAsync();
 
