@@ -211,7 +211,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
             if (passId == 0)
                 return Page();
 
-            var est2 = await _context.Estimates
+            var containerEstimate = await _context.Estimates
                  .Include(e => e.EstimateItems)
         .ThenInclude(ei => ei.SurveyItem)
         .ThenInclude(s => s.Unit)
@@ -223,13 +223,13 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                         .ThenInclude(ei => ei.Repair)
                 .FirstOrDefaultAsync(e => e.InPassId == passId && e.ContainerNo == ContainerNo);
 
-            if (est2 != null)
+            if (containerEstimate != null)
             {
-                Estimate = est2;
+                Estimate = containerEstimate;
 
-                if (est2.EstimateItems != null && est2.EstimateItems.Any())
+                if (containerEstimate.EstimateItems != null && containerEstimate.EstimateItems.Any())
                 {
-                    EstimateItems = est2.EstimateItems.ToList();
+                    EstimateItems = containerEstimate.EstimateItems.ToList();
                     return Page();
                 }
 
