@@ -199,14 +199,14 @@ private string GenerateAvEdi(
 {
     // These rows were already filtered to AV status in the query; filtering again here only drops
     // blank statuses, and the rows are sorted so sequence numbers follow StatusDate.
-    var invalidRows = rows
+    var avRows = rows
         .Where(x =>
             !string.IsNullOrWhiteSpace(x.BoxStatus) &&
             x.BoxStatus.Trim().ToUpper() == "AV")
         .OrderBy(x => x.StatusDate)
         .ToList();
 
-    if (!invalidRows.Any())
+    if (!avRows.Any())
         return "NO AV DATA FOUND";
 
     var sb = new StringBuilder();
@@ -217,7 +217,7 @@ private string GenerateAvEdi(
 
     int seq = 1;
 
-    foreach (var r in invalidRows)
+    foreach (var r in avRows)
     {
         if (string.IsNullOrWhiteSpace(r.ContainerNo) ||
             r.ContainerNo.Length < 5)
