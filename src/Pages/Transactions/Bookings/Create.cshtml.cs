@@ -75,7 +75,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
             public int? OutPassId { get; set; }
         }
 
-        // ? GET
+        // GET
         public IActionResult OnGet(int? id, string? SearchContainer)
         {
             LoadDropdowns();
@@ -99,7 +99,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
         }
 
 
-        // ? SAVE
+        // SAVE
         public IActionResult OnPost()
         {
             // This runs before the ModelState check so the totals error appears alongside any
@@ -141,7 +141,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
                 new { id = Booking.BookingId });
         }
 
-        // ? SECURE BOOKEND CONTAINER
+        // SECURE BOOKEND CONTAINER
         public IActionResult OnPostAddContainer(
             int BookingId,
             int InTranId,
@@ -351,7 +351,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
 
 
 
-        // ? REMOVE CONTAINER
+        // REMOVE CONTAINER
         public IActionResult OnPostRemoveContainer(
             int BookingId,
             int InTranId)
@@ -413,7 +413,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
         }
 
 
-        // ? LOAD DROPDOWNS
+        // LOAD DROPDOWNS
         private void LoadDropdowns()
         {
             LineList =
@@ -437,7 +437,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
                 .ToList();
         }
 
-        // ? LOAD AVAILABLE
+        // LOAD AVAILABLE
         private void LoadFilteredContainers()
         {
             // The search is trimmed and upper-cased, and ContainerNo is upper-cased too, so
@@ -523,7 +523,7 @@ namespace ZenbeRio.Pages.Transactions.Bookings
                 .ToList();
         }
 
-        // ? LOAD ALLOTTED
+        // LOAD ALLOTTED
         private void LoadAllottedContainers()
         {
             // An unsaved booking cannot have containers, so the query is skipped and the allotted

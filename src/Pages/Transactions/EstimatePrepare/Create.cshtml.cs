@@ -134,7 +134,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
         public async Task<IActionResult> OnGetAsync(int? estimateId, int? inPassId)
         {
             // =========================
-            // ?? Always get liner rate
+            // Always get liner rate
             // =========================
             int passId = inPassId ?? 0;
             // Load Estimate
@@ -203,11 +203,11 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
 
             ContainerNo = (ContainerNo ?? "").Trim().ToUpper();
 
-            // ? NO container & NO inpass ? blank page
+            // NO container & NO inpass: blank page
             if (string.IsNullOrEmpty(ContainerNo) && passId == 0)
                 return Page();
 
-            // ? inpass required now
+            // inpass required now
             if (passId == 0)
                 return Page();
 
@@ -272,7 +272,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 return Page();
             }
 
-            // ? brand new estimate
+            // brand new estimate
            
             Estimate = new Estimate
             {
@@ -430,7 +430,7 @@ namespace ZenbeRio.Pages.Transactions.EstimatePrepare
                 // concurrent saves from reading the same last number.
                 using var tx = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
                 var lastNo = await _context.Estimates
-                     .OrderByDescending(x => x.EstimateId)   // ? real last inserted row
+                     .OrderByDescending(x => x.EstimateId)   // real last inserted row
                      .Select(x => x.EstimateNo)
                      .FirstOrDefaultAsync();
 
