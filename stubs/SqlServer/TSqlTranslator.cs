@@ -56,7 +56,6 @@ public sealed class TSqlTranslator
     public const string CatalogTable = "__sp_catalog";
     private const string ProcLabel = "__proc";
 
-    private readonly string _source;
     private readonly List<Tok> _toks;
     private readonly bool _escape;
     private bool _usesCatalog;
@@ -65,7 +64,6 @@ public sealed class TSqlTranslator
 
     private TSqlTranslator(string source, bool escapeBackslashes)
     {
-        _source = source;
         _toks = TSqlLexer.Tokenize(source);
         _escape = escapeBackslashes;
     }
@@ -865,11 +863,8 @@ public sealed class TSqlTranslator
                 return "SET SESSION TRANSACTION ISOLATION LEVEL " + level;
             }
         }
-        if (first.IsWordIn("COMMIT", "ROLLBACK"))
-        {
-            if (toks.Count > 1 && toks[1].IsWordIn("TRAN", "TRANSACTION", "WORK")) return first.Upper;
-            return first.Upper;
-        }
+        // COMMIT/ROLLBACK [TRAN | TRANSACTION | WORK] [name]: MariaDB takes the bare word.
+        if (first.IsWordIn("COMMIT", "ROLLBACK")) return first.Upper;
         if (first.IsWord("DECLARE")) return TranslateDeclare(toks, ctx);
 
         var pre = PrePass(toks, ctx);
