@@ -409,7 +409,7 @@ public async Task<IActionResult> OnPostDeleteStatusAsync(int contStatusId)
             var foundInPassId = await _context.InTrans
                 .Where(t => t.ContainerNo == ContainerNo)
                 .OrderByDescending(t => t.InTranId)
-                .Select(t => (int?)t.InPassId)
+                .Select(t => t.InPassId)
                 .FirstOrDefaultAsync();
 
             if (foundInPassId > 0)
